@@ -48,7 +48,7 @@ namespace DAL
                 string strSql = "";
                 // When adding, any order with this number counts; otherwise the current order's
                 // own id is excluded so saving it unchanged is not reported as a duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.增加)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     strSql = "Select FInterID from POOrder where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }

@@ -49,7 +49,7 @@ namespace DAL
                 // Doubling single quotes keeps the number a single SQL literal; for example O'1
                 // becomes O''1. A null number is treated as an empty one.
                 string sSafeBillNo = (sBillNo ?? "").Replace("'", "''");
-                if (oBillStatus == ClsPub.Enum_BillStatus.mEnumAdd)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FInterID from POInStock where FTranType='" + BillType + "' and FBillNo ='" + sSafeBillNo + "'";
                 }

@@ -46,7 +46,7 @@ namespace DAL
                 string sSQL = "";
                 // A new bill has no key yet, so any match is a duplicate; an existing bill must
                 // exclude its own FInterID or it would always collide with itself.
-                if (oBillStatus == ClsPub.Enum_BillStatus.New)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSQL = "Select FInterID from ICPurchase where FTranType='" + BillType + "' and FBillNo ='" + (sBillNo ?? "").Replace("'", "''") + "'";
                 }

@@ -57,7 +57,7 @@ namespace DAL
                 // A new invoice clashes with any row that has the same number; when editing, the
                 // invoice's own row is excluded by its key so that saving it unchanged is not
                 // reported as a duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.EN_AddStu)   //新增
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)   //新增
                 {
                     mvarsql = "Select FInterID from ICPurchase where FTranType='"+BillType+"' and FBillNo ='" + sBillNo + "'";
                 }

@@ -124,7 +124,7 @@ namespace DAL
         {
             try
             {
-                frmHlpInfo_View oView = new frmHlpInfo_View();
+                frmHlpInfo oView = new frmHlpInfo();
                 // The warehouse id is a long, so it is concatenated without quoting. Only
                 // locations of that warehouse are listed.
                 string sSql = "Select HitemID,HNumber 仓位代码,HName 仓位 from h_v_K3_StockPlaceByWH where  HWhID=" + sWHID.ToString() + "  Order by HNumber ";
@@ -155,7 +155,7 @@ namespace DAL
                 const Int32 AdvTextBox1 = 0;
                 const Int32 AdvTextBox2 = 1;
                 const Int32 AdvTextBox3 = 2;
-                if (oView.OKTag == ClsPub.Enum_OKTag.OKTag)
+                if (oView.OKTag == ClsPub.Enum_OKTag.OkShow)
                 {
                     // The pick goes into the base oModel, not omodel, so callers read the
                     // selection from oModel.

@@ -55,7 +55,7 @@ namespace DAL
                 // searched as an empty one.
                 string sSafeBillNo = (sBillNo ?? "").Replace("'", "''");
                 // A new order has no key yet, so any row with the number counts as a duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.New)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     strSql = "Select FInterID from ICSubContract where FTranType='" + BillType + "' and FBillNo ='" +
                         sSafeBillNo + "'";
@@ -208,7 +208,7 @@ namespace DAL
                 omodel.HStopflag = ClsPub.isBool(ods.Tables[0].Rows[0]["FCancellation"]);
                 omodel.HClosedflag = ClsPub.isBool(ods.Tables[0].Rows[0]["FClosed"]);
                 //制单人
-                DataSet ods1 = this.oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(ods.Tables[0].Rows[0]["FBillerID"]), "t_User");
+                DataSet ods1 = this.oK3Cn.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(ods.Tables[0].Rows[0]["FBillerID"]), "t_User");
                 // When no user matches, HMaker keeps the numeric id text from the header row.
                 if (ods1.Tables[0].Rows.Count > 0)
                 {
@@ -220,7 +220,7 @@ namespace DAL
                 //审核人
                 if (ClsPub.isLong(ods.Tables[0].Rows[0]["FCheckerID"])!=0)
                 {
-                    DataSet ods2 = this.oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(ods.Tables[0].Rows[0]["FCheckerID"]), "t_User");
+                    DataSet ods2 = this.oK3Cn.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(ods.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                     // When the checker id has no user row, HChecker keeps the id text set earlier.
                     if (ods2.Tables[0].Rows.Count > 0)
                     {

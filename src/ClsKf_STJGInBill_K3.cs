@@ -275,7 +275,7 @@ namespace DAL
                 // A new bill must not match any existing number; when editing, the bill's own row
                 // is excluded through FInterID so that keeping its number is not reported as a
                 // duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.AddNew)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // FTranType is compared with MvarItemKey ("ICSTJGBill"), while saves write
                     // BillType ("92") into FTranType.

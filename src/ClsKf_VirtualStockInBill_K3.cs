@@ -334,7 +334,7 @@ namespace DAL
             try
             {
                 string sSql = "";
-                if (oBillStatus == ClsPub.Enum_BillStatus.Add)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // When adding, any row with the same number counts as a duplicate. When
                     // editing, the bill's own row is excluded by FInterID, so saving an unchanged

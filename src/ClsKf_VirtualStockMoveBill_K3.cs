@@ -340,7 +340,7 @@ namespace DAL
                 string sSql = "";
                 // In add mode any match counts as a duplicate. In edit mode the bill's own row is
                 // excluded by lngBillKey.
-                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.bsAdd)
+                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // The filter uses MvarItemKey, but the saves write BillType into FTranType.
                     sSql = "Select FInterID from POStockBill where FTranType='" + this.MvarItemKey + "' and FBillNo ='" + SqlStr(sBillNo) + "'";

@@ -314,7 +314,7 @@ namespace DAL
             try
             {
                 string sSqlCmd = "";
-                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.ADDBILL)
+                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // For a new bill, any row with this bill number and type counts as a
                     // duplicate. When editing, the bill's own FInterID is excluded so it does not

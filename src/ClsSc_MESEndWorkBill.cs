@@ -336,7 +336,7 @@ namespace DAL
             {
 
                 string mUser = ClsPub.CurUserName;
-                string MDate = ClsPub.GetServerDate();
+                string MDate = ClsPub.GetServerDate(-1);
                 // MvarItemKey is set to the header table name in the constructor, so this updates
                 // Sc_MESEndWorkBillMain.
                 oCn.RunProc(" Update " + MvarItemKey + " set HChecker='" + SqlStr(mUser) + "',HCheckDate='" + MDate + "' Where HInterID=" + lngBillKey.ToString());

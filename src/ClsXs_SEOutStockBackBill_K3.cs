@@ -59,7 +59,7 @@ namespace DAL
                 // When adding, any row with the same number counts as a duplicate; when editing,
                 // the row with lngBillKey itself is excluded so saving a bill unchanged is not
                 // flagged.
-                if (oBillStatus == ClsPub.Enum_BillStatus.iStatus_AddNew)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     SqlStr = "Select FInterID from SEOutStock where FTranType='" + this.BillType + "' and FBillNo ='" + sSafeBillNo + "'";
                 }

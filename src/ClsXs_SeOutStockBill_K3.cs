@@ -66,7 +66,7 @@ namespace DAL
                 string sSafeBillNo = (sBillNo ?? "").Replace("'", "''");
                 // A new bill has no key yet, so every notice with the same number counts as a
                 // duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.新增)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     strSQL = "Select FInterID from SEOutStock where FTranType='" + this.BillType
                         + "' and FBillNo ='" + sSafeBillNo + "'";

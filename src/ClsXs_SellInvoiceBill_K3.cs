@@ -50,7 +50,7 @@ namespace DAL
             try
             {
                 string sSql = "";
-                if (oBillStatus == ClsPub.Enum_BillStatus.AddNew)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // A new bill has no key yet, so any match is a duplicate.
                     sSql = "Select FInterID from ICSale" + " where FTranType='" + BillType + "' and FBillNo ='" + (sBillNo ?? "").Replace("'", "''") + "'";

@@ -35,7 +35,7 @@ namespace DAL
             try
             {
                 string sSql="";
-                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.bsAdd)
+                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FInterID from ICSale where FTranType='" + BillType + "' and FBillNo ='" + (sBillNo ?? "").Replace("'", "''") + "'";
                 }

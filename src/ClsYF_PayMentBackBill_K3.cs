@@ -60,7 +60,7 @@ namespace DAL
             try
             {
                 string sSql = "";
-                if (oBillStatus == ClsPub.Enum_BillStatus.eBillStatus_New)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }

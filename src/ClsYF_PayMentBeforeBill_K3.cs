@@ -54,7 +54,7 @@ namespace DAL
             {
                 string sql = "";     
                 // 新增
-                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_New)
+                if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     // BillType is quoted here but written unquoted in the inserts, so it must stay
                     // a numeric string.

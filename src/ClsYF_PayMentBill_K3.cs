@@ -59,9 +59,9 @@ namespace DAL
             try
             {
                 string sSql;
-                // In the tMod status, any row with this number counts as a duplicate. In every
-                // other status, the row whose FBillID equals lngBillKey is left out of the check.
-                if (oBillStatus == ClsPub.Enum_BillStatus.tMod)
+                // For a new bill, any row with this number counts as a duplicate. When editing,
+                // the row whose FBillID equals lngBillKey is left out of the check.
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }

@@ -68,7 +68,7 @@ namespace DAL
                 // A new bill has no row yet, so any match is a duplicate. When editing, the bill's
                 // own FBillID is excluded so that saving an unchanged number does not count as a
                 // duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.bsNew)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }

@@ -61,7 +61,7 @@ namespace DAL
             {
                 string sSql = "";
                 DataSet dSet = new DataSet();
-                if (oBillStatus == ClsPub.Enum_BillStatus.enumBillStatus_Add)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) + 
                                                               "'";

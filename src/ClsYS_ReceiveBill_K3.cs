@@ -60,7 +60,7 @@ namespace DAL
             try
             {
                 string str = "";
-                if (oBillStatus == ClsPub.Enum_BillStatus.Insert)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }

@@ -59,7 +59,7 @@ namespace DAL
                 // searched as an empty one.
                 string sSafeBillNo = (sBillNo ?? "").Replace("'", "''");
                 // A new document has no key yet, so any row with the number counts as a duplicate.
-                if (oBillStatus == ClsPub.Enum_BillStatus.New)
+                if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
                     strSql = "Select FInterID from t_RP_NewReceiveBill where FTranType='" + BillType + "' and FBillNo ='" +
                         sSafeBillNo + "'";

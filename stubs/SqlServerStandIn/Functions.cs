@@ -1,0 +1,55 @@
+// Stand-in for SQL Server (not the real server): the T-SQL functions this code's SQL calls that
+// SQLite lacks, registered as SQLite functions.
+using System;
+using Mono.Data.Sqlite;
+
+namespace SqlServerStandIn
+{
+    internal static class Functions
+    {
+        internal static void Register()
+        {
+            SqliteFunction.RegisterFunction(typeof(GetDate));
+            SqliteFunction.RegisterFunction(typeof(Len));
+            SqliteFunction.RegisterFunction(typeof(Left));
+        }
+
+        private static bool Null(object oValue)
+        {
+            return oValue == null || oValue is DBNull;
+        }
+
+        [SqliteFunction(Name = "getdate", Arguments = 0, FuncType = FunctionType.Scalar)]
+        internal sealed class GetDate : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            }
+        }
+
+        [SqliteFunction(Name = "len", Arguments = 1, FuncType = FunctionType.Scalar)]
+        internal sealed class Len : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return Null(args[0]) ? (object)DBNull.Value : (long)Convert.ToString(args[0]).TrimEnd(' ').Length;
+            }
+        }
+
+        [SqliteFunction(Name = "left", Arguments = 2, FuncType = FunctionType.Scalar)]
+        internal sealed class Left : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                if (Null(args[0]) || Null(args[1]))
+                {
+                    return DBNull.Value;
+                }
+                string sValue = Convert.ToString(args[0]);
+                int iLength = Math.Max(0, Math.Min(sValue.Length, Convert.ToInt32(args[1])));
+                return sValue.Substring(0, iLength);
+            }
+        }
+    }
+}

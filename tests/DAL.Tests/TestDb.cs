@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using Pub_Class;
+using SQLHelper;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DAL.Tests
+{
+    /// <summary>
+    /// Gives each test new stand-in databases, made from the schema scripts, and runs the SQL
+    /// that puts its rows in.
+    /// </summary>
+    public static class TestDb
+    {
+        public static void Fresh()
+        {
+            string sFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "standin");
+            if (Directory.Exists(sFolder))
+            {
+                Directory.Delete(sFolder, true);
+            }
+            ClsPub.CurUserName = "tester";
+            new ClsCN().RunProc("select 1");
+            new ClsCNK3().RunProc("select 1");
+        }
+
+        public static void Local(string sSql)
+        {
+            new ClsCN().RunProc(sSql);
+        }
+
+        public static void K3(string sSql)
+        {
+            new ClsCNK3().RunProc(sSql);
+        }
+    }
+}
