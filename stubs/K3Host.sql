@@ -2,6 +2,22 @@
 -- columns this library uses, so that the jobs can run without a K3 installation. Plain T-SQL;
 -- batches are separated by "go" lines.
 
+create table t_User (FUserID int primary key, FName varchar(80))
+go
+-- K3 keeps the last internal ID of each bill table here.
+create table ICMaxNum (FTableName varchar(50) primary key, FMaxNum int not null)
+go
+-- Hands out the next internal ID of the table named.
+create procedure GetICMaxNum @TableName varchar(50), @FInterID int output, @Increment int = 1, @UserID int = 0 as
+update ICMaxNum set FMaxNum=FMaxNum+@Increment where FTableName=@TableName;
+insert into ICMaxNum (FTableName, FMaxNum) select @TableName, @Increment where not exists (select FTableName from ICMaxNum where FTableName=@TableName);
+select @FInterID=FMaxNum from ICMaxNum where FTableName=@TableName
+go
+-- K3 links a written bill to its source bills here; the stand-in keeps no such links.
+create procedure p_UpdateBillRelateData @FTranType int, @FInterID int, @HeadTable varchar(50), @EntryTable varchar(50) as
+return
+go
+
 -- == Basic data ==
 
 -- == K3 bills ==

@@ -1,10 +1,11 @@
 // Stand-in for SQL Server (not the real server): runs the T-SQL that this library and its schema
-// scripts send, on SQLite. It knows only those constructs: scripts split on "go" lines; statements
-// split on ";"; declare/set/select @variable; exec with positional arguments and output variables;
-// create procedure (kept in a table of the file, its statements run with the arguments bound to the
-// @parameters, the last select being the result); top N; with (nolock); isnull; Database.dbo.Table; delete
-// and insert without from/into; create table with T-SQL types and identity. Values come back typed
-// as SQL Server gives them: datetime, bit, int, decimal.
+// scripts send, on SQLite. It knows only those constructs: scripts split on "go" lines, with
+// whole-line "--" comments; statements split on ";"; declare/set/select @variable; return (a
+// procedure that does nothing); exec with positional arguments and output variables; create
+// procedure (kept in a table of the file, its statements run with the arguments bound to the
+// @parameters, the last select being the result); top N; with (nolock); isnull; Database.dbo.Table;
+// delete and insert without from/into; create table with T-SQL types and identity. Values come
+// back typed as SQL Server gives them: datetime, bit, int, decimal.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -27,7 +28,8 @@ namespace SqlServerStandIn
 
         internal static void RunScript(StandInConnection oCn, string sScript)
         {
-            foreach (string sBatch in Regex.Split(sScript, @"^\s*go\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline))
+            string sCode = Regex.Replace(sScript, @"^\s*--.*$", "", RegexOptions.Multiline);
+            foreach (string sBatch in Regex.Split(sCode, @"^\s*go\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline))
             {
                 if (sBatch.Trim() != "")
                 {
@@ -66,11 +68,16 @@ namespace SqlServerStandIn
             return oResult;
         }
 
-        /// <summary>Splits on ";" outside quotes; a batch that starts with declare is also split
+        /// <summary>Splits on ";" outside quotes (a create procedure stays whole); a batch that starts with declare is also split
         /// before each set @, exec and select at the top level.</summary>
         private static List<string> Statements(string sSql)
         {
             List<string> oList = new List<string>();
+            if (Regex.IsMatch(sSql, @"^\s*create\s+proc", Opt))
+            {
+                oList.Add(sSql);
+                return oList;
+            }
             foreach (string sPart in SplitTopLevel(sSql, ';'))
             {
                 if (sPart.Trim() == "")
@@ -159,6 +166,10 @@ namespace SqlServerStandIn
         private static Result RunStatement(SqliteConnection oCn, SqliteTransaction oTran, string sStatement, Dictionary<string, object> oVars)
         {
             Match m;
+            if (Regex.IsMatch(sStatement, @"^\s*return\s*$", Opt))
+            {
+                return new Result();
+            }
             if ((m = Regex.Match(sStatement, @"^\s*declare\s+(.*)$", Opt)).Success)
             {
                 foreach (string sDeclare in SplitTopLevel(m.Groups[1].Value, ','))
@@ -180,7 +191,7 @@ namespace SqlServerStandIn
             {
                 return RunProcedure(oCn, oTran, m.Groups[1].Value, m.Groups[2].Value, oVars);
             }
-            if ((m = Regex.Match(sStatement, @"^\s*create\s+proc(?:edure)?\s+(\w+)\s+(.*?)\s+as\s+(.*)$", Opt)).Success)
+            if ((m = Regex.Match(sStatement, @"^\s*create\s+proc(?:edure)?\s+(\w+)(.*?)\s+as\s+(.*)$", Opt)).Success)
             {
                 Query(oCn, oTran, "create table if not exists StandIn_Procedures (HName varchar(200) primary key, HParameters text, HBody text)", null);
                 Dictionary<string, object> oProc = new Dictionary<string, object>();
