@@ -39,6 +39,37 @@ go
 -- == Look-ups ==
 
 -- == Basic data ==
+-- Barcode extension of the A3 warehouses (ClsA3_WareHouse_Ctl).
+create table A3_WareHouse_Extend (HItemID int primary key, HNumber varchar(50), HBarCode varchar(100))
+go
+-- Coded trees: a child's code starts with its parent's code and a '.'.
+create table Gy_SecNet (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HHelpCode varchar(50),
+  HShortNumber varchar(50), HParentID int, HLevel int, HEndFlag bit, HStopflag bit, HRemark varchar(200), HOfficeID int)
+go
+create table Gy_SingleBuyer (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HHelpCode varchar(50),
+  HShortNumber varchar(50), HParentID int, HLevel int, HEndFlag bit, HStopflag bit, HRemark varchar(200), HEmpID int,
+  HSex varchar(10), HBirthDay varchar(30), HAge varchar(10), HLinkPhone varchar(50), HEmail varchar(100), HQQ varchar(50),
+  HIDCard varchar(50), HAreaUserID int, HBuildingNo varchar(50), HRoomNo varchar(50), HAddress varchar(200))
+go
+create table Gy_VirtualWarehouse (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HHelpCode varchar(50),
+  HShortNumber varchar(50), HParentID int, HLevel int, HEndFlag bit, HStopflag bit, HRemark varchar(200), HUseFlag varchar(50),
+  HMakeEmp varchar(50), HEmpID int, HAddress varchar(200), HPhone varchar(50), HSPFlag bit, HVirtualSPGroupID int)
+go
+-- Local copies of K3 production resources and warehouse extensions, keyed by the K3 item ID.
+create table K3_Source (HItemID int primary key, HNumber varchar(50), HName varchar(100), HBarCode varchar(100))
+go
+create table K3_Warehouse_Extend (HItemID int primary key, HNumber varchar(50), HhgNumber varchar(50), HBarCode varchar(100), HProcID int)
+go
+-- After a record's code changed: gives its children (codes starting with the old code and '.')
+-- the new code in place of the old. Both numbers come with the trailing '.'.
+create procedure h_p_Gy_UpdateNumber @HTableName varchar(50), @HNumber varchar(50), @HOldNumber varchar(50) as
+update Gy_SecNet set HNumber=concat(@HNumber, substring(HNumber, len(@HOldNumber)+1, len(HNumber)))
+  where @HTableName='Gy_SecNet' and substring(HNumber, 1, len(@HOldNumber))=@HOldNumber;
+update Gy_SingleBuyer set HNumber=concat(@HNumber, substring(HNumber, len(@HOldNumber)+1, len(HNumber)))
+  where @HTableName='Gy_SingleBuyer' and substring(HNumber, 1, len(@HOldNumber))=@HOldNumber;
+update Gy_VirtualWarehouse set HNumber=concat(@HNumber, substring(HNumber, len(@HOldNumber)+1, len(HNumber)))
+  where @HTableName='Gy_VirtualWarehouse' and substring(HNumber, 1, len(@HOldNumber))=@HOldNumber
+go
 
 -- == Local bills ==
 

@@ -19,6 +19,14 @@ return
 go
 
 -- == Basic data ==
+-- K3's items of every class (1 customer, 5 warehouse, ...), as a coded tree; FDetail marks a leaf.
+create table t_Item (FItemID int identity(1,1) primary key, FItemClassID int, FNumber varchar(80), FName varchar(255),
+  FShortNumber varchar(80), FParentID int, FLevel int, FDetail bit, FDeleted bit)
+go
+-- K3's warehouses: the warehouse data of the class 5 items.
+create table t_Stock (FItemID int primary key, FNumber varchar(80), FName varchar(255), FEmpID int, FAddress varchar(255),
+  FPhone varchar(40), FSPGroupID int, FUnderStock bit)
+go
 
 -- == K3 bills ==
 

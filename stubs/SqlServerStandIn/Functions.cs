@@ -12,6 +12,7 @@ namespace SqlServerStandIn
             SqliteFunction.RegisterFunction(typeof(GetDate));
             SqliteFunction.RegisterFunction(typeof(Len));
             SqliteFunction.RegisterFunction(typeof(Left));
+            SqliteFunction.RegisterFunction(typeof(Concat));
         }
 
         private static bool Null(object oValue)
@@ -49,6 +50,16 @@ namespace SqlServerStandIn
                 string sValue = Convert.ToString(args[0]);
                 int iLength = Math.Max(0, Math.Min(sValue.Length, Convert.ToInt32(args[1])));
                 return sValue.Substring(0, iLength);
+            }
+        }
+
+        [SqliteFunction(Name = "concat", Arguments = -1, FuncType = FunctionType.Scalar)]
+        internal sealed class Concat : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                // As SQL Server's CONCAT: null arguments count as ''.
+                return string.Concat(Array.ConvertAll(args, o => Null(o) ? "" : Convert.ToString(o)));
             }
         }
     }
