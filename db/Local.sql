@@ -37,6 +37,87 @@ from Xs_CustomsInvoiceBillMain a inner join Xs_CustomsInvoiceBillSub b on a.HInt
 go
 
 -- == Look-ups ==
+-- Coded trees of the product's own master data (the lookup classes read them as they are).
+create table Gy_Appeal (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50))
+go
+create table Gy_AreaUser (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50), HAddress varchar(200))
+go
+create table Gy_CusLevel (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50))
+go
+create table Gy_Duty (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50), HUserGroupID int)
+go
+create table Gy_SecCenter (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50), HOfficeID int)
+go
+create table Gy_WorkItem (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HShortNumber varchar(50), HParentID int, HLevel int,
+  HEndFlag bit, HStopflag bit, HRemark varchar(200), HHelpCode varchar(50), HEnglishName varchar(100))
+go
+-- Warehouse barcodes, and the production groups they are made by.
+create table Gy_BarCodeBill (HItemID int identity(1,1) primary key, HNumber varchar(50), HName varchar(100), HStopflag bit, HBarCode varchar(100),
+  HBarCodeType varchar(50), HBatchNo varchar(50), HMaterID int, HUnitID int, HQty decimal(18,4), HSupID int, HGroupID int, HRemark varchar(200),
+  HSourceBillNo varchar(50), HSourceBillType varchar(50), HSourceInterID int, HSourceEntryID int)
+go
+create table Gy_Group (HItemID int primary key, HName varchar(100))
+go
+-- Local copies of the A3 and K3 master data that the h_v_A3_* / h_v_K3_* / h_v_IF_* views present.
+create table A3_Material (HItemID int primary key, HNumber varchar(50), HName varchar(100), HModel varchar(100), HBarCode varchar(100),
+  HStopflag bit, HRemark varchar(200))
+go
+create table A3_Supplier (HItemID int primary key, HNumber varchar(50), HName varchar(100), HBarCode varchar(100), HStopflag bit, HRemark varchar(200))
+go
+create table IF_StockPlace (HItemID int primary key, HNumber varchar(50), HName varchar(100), HStopflag bit)
+go
+-- A storage location lies in one warehouse (HWhID) and one location group (HSPGroupID).
+create table K3_StockPlace (HItemID int primary key, HNumber varchar(50), HName varchar(100), HStopflag bit, HSPGroupID int, HWhID int)
+go
+create table K3_Material (HItemID int primary key, HNumber varchar(50), HName varchar(100), HModel varchar(100), HUnitNumber varchar(50),
+  HUnitName varchar(50), HUnitID int, HPicNo varchar(50), HStopflag bit, HEndFlag bit, HRemark varchar(200), HhgNumber varchar(50),
+  HBarCode varchar(100), HPhaseFlag bit, HQtyDecimal int, HPriceDecimal int, HProcID int, HBigPackPrice float, HColorMidPackPrice float,
+  HWhiteMidPackPrice float, HColorSmlPackPrice float, HWhiteSmlPackPrice float, HPaperCardPrice float, HPlasticBagPrice float,
+  HPlasticCardPrice float)
+go
+create table Crm_CustomerFileMain (HInterID int primary key, HCusID int, HCusName varchar(100), HCusShortName varchar(50), HCusType varchar(50),
+  HName varchar(50))
+go
+create view h_v_A3_Material as
+select HItemID, HNumber, HName, HModel, HBarCode, HStopflag, HRemark from A3_Material
+go
+-- Listed whole by the base picker (its SQLName is empty): ID, code and name come first.
+create view h_v_A3_Supplier as
+select HItemID, HNumber, HName, HBarCode, HStopflag, HRemark from A3_Supplier
+go
+create view h_v_IF_StockPlace as
+select HItemID, HNumber, HName, HStopflag from IF_StockPlace
+go
+create view h_v_K3_StockPlace as
+select HItemID, HNumber, HName, HStopflag, HSPGroupID from K3_StockPlace
+go
+create view h_v_K3_StockPlaceByWH as
+select HItemID, HNumber, HName, HWhID from K3_StockPlace
+go
+-- The lookup dialog reads the first seven columns by position: ID, code, name, model, unit code,
+-- unit name, unit ID.
+create view h_v_K3_Material as
+select HItemID, HNumber, HName, HModel, HUnitNumber, HUnitName, HUnitID, HPicNo, HStopflag, HEndFlag, HRemark, HhgNumber, HBarCode,
+  HPhaseFlag, HQtyDecimal, HPriceDecimal, HProcID, HBigPackPrice, HColorMidPackPrice, HWhiteMidPackPrice, HColorSmlPackPrice,
+  HWhiteSmlPackPrice, HPaperCardPrice, HPlasticBagPrice, HPlasticCardPrice
+from K3_Material
+go
+create view h_v_Crm_CustomerFileList as
+select HInterID HMainID, HCusID, HCusName 客户名称, HCusShortName 客户简称, HCusType 客户分类, HName 姓名 from Crm_CustomerFileMain
+go
+-- A barcode with the names of its material (and the material's unit), supplier and group.
+create view h_v_Gy_BarCodeBill as
+select b.HItemID, b.HBarCode, b.HBarCodeType, b.HBatchNo, b.HMaterID, m.HNumber HMaterNumber, m.HName HMaterName, m.HModel HMaterModel,
+  b.HUnitID, m.HUnitName, b.HQty, b.HSupID, s.HName HSupName, b.HGroupID, g.HName HGroupName, b.HRemark, b.HSourceBillNo,
+  b.HSourceBillType, b.HSourceInterID, b.HSourceEntryID
+from Gy_BarCodeBill b left join K3_Material m on m.HItemID=b.HMaterID left join A3_Supplier s on s.HItemID=b.HSupID
+  left join Gy_Group g on g.HItemID=b.HGroupID
+go
 
 -- == Basic data ==
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
@@ -23,6 +24,7 @@ namespace Pub_Control
         public DataGridView grdShow = new DataGridView();
         private readonly Button btnOK = new Button();
         private readonly Button btnCancel = new Button();
+        private readonly List<string> oHiddenColumns = new List<string>();
 
         public frmHlpInfo()
         {
@@ -33,7 +35,13 @@ namespace Pub_Control
             grdShow.AllowUserToAddRows = false;
             grdShow.MultiSelect = true;
             grdShow.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            grdShow.CellDoubleClick += (s, e) => Confirm();
+            grdShow.CellDoubleClick += (s, e) =>
+            {
+                if (e.RowIndex >= 0)
+                {
+                    Confirm();
+                }
+            };
             btnOK.Text = "确定";
             btnOK.Click += (s, e) => Confirm();
             btnCancel.Text = "取消";
@@ -53,6 +61,22 @@ namespace Pub_Control
             Size = new Size(640, 480);
         }
 
+        /// <summary>
+        /// Notes the columns the caller hid: Mono's grid makes its columns anew when its own handle
+        /// is created, after this one.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            foreach (DataGridViewColumn oColumn in grdShow.Columns)
+            {
+                if (!oColumn.Visible)
+                {
+                    oHiddenColumns.Add(oColumn.DataPropertyName);
+                }
+            }
+            base.OnHandleCreated(e);
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
@@ -61,6 +85,13 @@ namespace Pub_Control
             {
                 DataSet ds = new ClsCN().RunProcReturn("Select * from " + sBill + " where 1=1 " + sOtherItem, sBill);
                 grdShow.DataSource = ds.Tables[0].DefaultView;
+            }
+            foreach (DataGridViewColumn oColumn in grdShow.Columns)
+            {
+                if (oHiddenColumns.Contains(oColumn.DataPropertyName))
+                {
+                    oColumn.Visible = false;
+                }
             }
             grdShow.ResumeLayout();
             FilterRows();
