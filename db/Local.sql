@@ -41,6 +41,190 @@ go
 -- == Basic data ==
 
 -- == Local bills ==
+create table K3_SeOrderBill_CheckExtend (HItemID int identity(1,1) primary key, HInterID int, HBillNo varchar(50), HCusID int,
+  HCusNumber varchar(50), HBacker varchar(50), HBackDate datetime, HDataChecker varchar(50), HDataCheckDate datetime,
+  HDataCheckNote varchar(255), HOverRateChecker varchar(50), HOverRateCheckDate datetime, HOverRateCheckNote varchar(255),
+  HProdAbilityChecker varchar(50), HProdAbilityCheckDate datetime, HProdAbilityCheckNote varchar(255), HCostChecker varchar(50),
+  HCostCheckDate datetime, HCostCheckNote varchar(255), HAccAgeChecker varchar(50), HAccAgeCheckDate datetime,
+  HAccAgeCheckNote varchar(255), HStatus int)
+go
+create table OF_EmpTempRoomQuitBillMain (HYear int, HPeriod int, HBillType varchar(50), HBillSubType varchar(50), HInterID int primary key,
+  HDate datetime, HBillNo varchar(50), HBillStatus int, HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255),
+  HBackDate datetime, HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HMaker varchar(50), HMakeDate datetime,
+  HUpDateDate datetime, HUpDater varchar(50), HCloseDate datetime, HCloseMan varchar(50), HCloseType bit, HDeleteDate datetime,
+  HDeleteMan varchar(50), HManagerID int, HKeepID int, HRequestNote varchar(255), HMainSourceBillType varchar(50), HMainSourceInterID int,
+  HMainSourceEntryID int, HMainSourceBillNo varchar(50))
+go
+create table OF_EmpTempRoomQuitBillSub (HInterID int, HEntryID int, HSourceInterID int, HSourceEntryID int, HSourceBillType varchar(50),
+  HSourceBillNo varchar(50), HRelationQty decimal(18,4), HRelationMoney decimal(18,4), HCloseMan varchar(50), HCloseType bit,
+  HEntryCloseDate datetime, HRemark varchar(255), HEmpName varchar(50), HCompName varchar(50), HLinkPhone varchar(50), HDeptID int,
+  HBuildingID int, HHouseTypeID int, HDormID int, primary key (HInterID, HEntryID))
+go
+create table Kf_ICStockBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime not null, HYear int, HPeriod int,
+  HRemark varchar(255), HDeptID int, HEmpID int, HManagerID int, HSupID int, HSecManagerID int, HWHID int, HKeeperID int,
+  HExplanation varchar(255), HRedBlueFlag bit not null, HInnerBillNo varchar(50), HSCWHID int, HMaker varchar(50), HMakeDate datetime,
+  HUpDateDate datetime, HUpDater varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50),
+  HDeleteDate datetime, HDeleteMan varchar(50))
+go
+create table Kf_ICStockBillSub (HInterID int, HEntryID int, HMaterID int, HPropertyID int, HUnitID int, HSecUnitID int,
+  HSecUnitRate decimal(18,4), HWHID int, HSCWHID int, HRemark varchar(255), HQty decimal(18,4), HQtyMust decimal(18,4),
+  HPrice decimal(18,4), HMoney decimal(18,4), HCloseMan varchar(50), HCloseType bit not null, HSourceInterID int, HSourceEntryID int,
+  HSourceBillType varchar(50), HSourceBillNo varchar(50), HSeOrderInterID int, HSeOrderEntryID int, HSeOrderBillNo varchar(50),
+  HPOOrderBillNo varchar(50), HPOOrderInterID int, HPOOrderEntryID int, HRelationQty decimal(18,4), primary key (HInterID, HEntryID))
+go
+create table Gy_CheckToolsFileMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HCheckToolsNumber varchar(50), HCheckToolsNo varchar(50), HName varchar(50), HModel varchar(50),
+  HModel2 varchar(50), HBarCode varchar(50), HSubjoin varchar(50), HSubjoin2 varchar(50), HSubjoin3 varchar(50), HPICNo varchar(50),
+  HMaterID int, HMaterNumber varchar(50), HCheckToolsType int, HUnitID int, HSecUnitID int, HSecUnitRate decimal(18,4), HInComDate datetime,
+  HOutComDate datetime, HOutComNo varchar(50), HDeptID int, HBatchNo varchar(50), HSupID int, HSupNumber varchar(50),
+  HCheckToolsStatus varchar(50), HWhID int, HVersion varchar(50), HSPGroupID int, HSPID int, HDesignLife decimal(18,4),
+  HUseLife decimal(18,4), HLeaveLife decimal(18,4), HProdQty decimal(18,4), HProdWeight decimal(18,4))
+go
+create table Gy_CheckToolsFileSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Xs_FillBeerDiscountBillMain (HYear int, HPeriod int, HBillType varchar(50), HBillSubType varchar(50), HInterID int primary key,
+  HDate datetime, HBillNo varchar(50), HBillStatus int, HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255),
+  HBackDate datetime, HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HMaker varchar(50), HMakeDate datetime,
+  HUpDateDate datetime, HUpDater varchar(50), HCloseDate datetime, HCloseMan varchar(50), HCloseType bit, HDeleteDate datetime,
+  HDeleteMan varchar(50), HBackRemark varchar(255), HMainSourceBillType varchar(50), HMainSourceInterID int, HMainSourceEntryID int,
+  HMainSourceBillNo varchar(50), HPrintQty int, HType varchar(50), HCusID int, HCusTypeID int, HDeptID int, HEmpID int, HManagerID int,
+  HExplanation varchar(255), HInnerBillNo varchar(50))
+go
+create table Xs_FillBeerDiscountBillSub (HInterID int, HBillNo_bak varchar(50), HEntryID int, HSourceInterID int, HSourceEntryID int,
+  HSourceBillType varchar(50), HSourceBillNo varchar(50), HRelationQty decimal(18,4), HRelationMoney decimal(18,4), HCloseMan varchar(50),
+  HCloseType bit, HEntryCloseDate datetime, HRemark varchar(255), HMaterID int, HUnitID int, HQty decimal(18,4), HPrice decimal(18,4),
+  HMoney decimal(18,4), HReason varchar(255), primary key (HInterID, HEntryID))
+go
+create table Sc_PackUnionBillMain (HYear int, HPeriod int, HBillType varchar(50), HInterID int primary key, HDate datetime not null,
+  HBillNo varchar(50), HBillStatus int, HRemark varchar(255), HICMOInterID int, HICMOBillNo varchar(50), HBarCode_Pack varchar(50),
+  HMaterID int, HUnitID int, HMaker varchar(50), HMakeDate datetime, HBacker varchar(50), HBackDate datetime, HChecker varchar(50),
+  HCheckDate datetime, HUpDateDate datetime, HUpDater varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50))
+go
+create table Sc_PackUnionBillSub (HInterID int, HEntryID int, HMaterID int, HUnitID int, HQty decimal(18,4), HSourceID int, HEquipID int,
+  HGroupID int, HWorkerID int, HScanDate datetime not null, HBarCode varchar(50), HBarCode_Pack varchar(50), HRemark varchar(255),
+  HCloseMan varchar(50), HCloseType bit, HSourceInterID int, HSourceEntryID int, HSourceBillType varchar(50), HSourceBillNo varchar(50),
+  HRelationQty decimal(18,4), HRelationMoney decimal(18,4), HStatus int, primary key (HInterID, HEntryID))
+go
+create table Xs_ClearCustInvoiceBillMain (HYear int, HPeriod int, HBillType varchar(50), HBillSubType varchar(50), HInterID int primary key,
+  HDate datetime, HBillNo varchar(50), HBillStatus int, HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255),
+  HBackDate datetime, HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HMaker varchar(50), HMakeDate datetime,
+  HUpDateDate datetime, HUpDater varchar(50), HCloseDate datetime, HCloseMan varchar(50), HCloseType bit, HDeleteDate datetime,
+  HDeleteMan varchar(50), HTO varchar(50), HCommercialInvoiceNo varchar(50), HDate2 datetime, HPortOfLoad varchar(50),
+  HPortOfDischarge varchar(50), HETD varchar(50), HLCNo varchar(50), HDateOfIssue varchar(50), HFOBPort varchar(50),
+  HVesselName varchar(50), HContainerNo varchar(50), HBLNo varchar(50), HTotal varchar(50), HContainer varchar(50),
+  HGrossWeight varchar(50), HMeasurement varchar(50), HShipMark varchar(255))
+go
+create table Xs_ClearCustInvoiceBillSub (HInterID int, HBillNo_bak varchar(50), HEntryID int, HSourceInterID int, HSourceEntryID int,
+  HSourceBillType varchar(50), HSourceBillNo varchar(50), HRelationQty decimal(18,4), HRelationMoney decimal(18,4), HCloseMan varchar(50),
+  HCloseType bit, HEntryCloseDate datetime, HRemark varchar(255), HMaterID int, HUnitID int, HSPEC varchar(50), HDescription varchar(255),
+  HNetWeight decimal(18,4), HGrossWeight decimal(18,4), HPrice decimal(18,4), HMoney decimal(18,4), primary key (HInterID, HEntryID))
+go
+create table Xs_CusRatingChangeBillMain (HInterID int primary key, HBillType varchar(50), HBillNo varchar(50), HDate datetime, HYear int,
+  HPeriod int, HMaker varchar(50), HMakeDate datetime, HEmpID int, HDeptID int, HCusID int, HReason varchar(255), HFinanceCheck varchar(50),
+  HFinanceCheckStatus varchar(50), HGeneralManager varchar(50), HGeneralManagerStatus varchar(50), HOldRating decimal(18,4),
+  HNewRating decimal(18,4), HUpDater varchar(50), HUpDateDate datetime, HBackDate datetime, HBacker varchar(50), HCheckDate datetime,
+  HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime, HDeleteMan varchar(50))
+go
+create table Xs_CusRatingChangeBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Sc_ProcExchReportMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HICMOInterID int, HICMOBillNo varchar(50), HDeptID int, HDeptNumber varchar(50), HGroupID int,
+  HGroupNumber varchar(50), HMaterID int, HMaterNumber varchar(50), HUnitID int, HUnitNumber varchar(50), HPlanQty decimal(18,4),
+  HInStockQty decimal(18,4), HSumTimes float, HExplanation varchar(255), HInnerBillNo varchar(50))
+go
+create table Sc_ProcExchReportSub (HInterID int, HBillNo_bak varchar(50), HEntryID int, HSourceInterID int, HSourceEntryID int,
+  HSourceBillType varchar(50), HSourceBillNo varchar(50), HRelationQty decimal(18,4), HRelationMoney decimal(18,4), HCloseMan varchar(50),
+  HCloseType bit, HEntryCloseDate datetime, HRemark varchar(255), HProcID int, HProcNumber varchar(50), HMaterID int,
+  HMaterNumber varchar(50), HEmpID int, HEmpNumber varchar(50), HSourceID int, HRelBeginDate datetime, HRelEndDate datetime, HTimes float,
+  HQty decimal(18,4), HCheckQty decimal(18,4), HBadCount float, HWasterQty float, HWasterQty2 float, HWeight decimal(18,4),
+  HPrice decimal(18,4), HMoney float, HBadPrirce float, HBadMoney float, HWasterPrice float, HWasterMoney float, HQualityRate float,
+  HSecUnitQty1 decimal(18,4), HSecUnitRate1 float, HSecUnitQty2 decimal(18,4), HSecUnitRate2 float, HUsingQty float, HSelfBadCount float,
+  HPreBadCount float, HPayMentQty float, HOtherDeduct float, HRelPay float, HOtherItem1 varchar(50), HOtherItem2 varchar(50),
+  HOtherItem3 varchar(50), HOtherItem4 varchar(50), HOtherItem5 varchar(50), HPackType varchar(50), HCheckEmpID int, HProcPlanInterID int,
+  HProcPlanEntryID int, HProcPlanBillNo varchar(50), HICMOInterID int, HICMOBillNo varchar(50), HWWOrderInterID int, HWWOrderEntryID int,
+  HWWOrderBillNo varchar(50), HSeOrderInterID int, HSeOrderEntryID int, HSeOrderBillNo varchar(50), HProcExchInterID int,
+  HProcExchEntryID int, HProcExchBillNo varchar(50), primary key (HInterID, HEntryID))
+go
+create table Sc_MESBeginWorkBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HICMOInterID int, HICMOBillNo varchar(50), HProcPlanInterID int, HProcPlanEntryID int,
+  HProcPlanBillNo varchar(50), HProcExchInterID int, HProcExchEntryID int, HProcExchBillNo varchar(50), HMaterID int, HProcID int,
+  HICMOQty int, HPlanQty int, HBeginWorkTime datetime, HSourceID int, HGroupID int, HDeptID int, HEmpID int, HReportType varchar(50),
+  HBarCode varchar(50), HAddr varchar(50), HBarCodeMaker varchar(50), HBarCodeMakeDate datetime)
+go
+create table Sc_MESBeginWorkBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Sc_MESEndWorkBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HICMOInterID int, HICMOBillNo varchar(50), HProcPlanInterID int, HProcPlanEntryID int,
+  HProcPlanBillNo varchar(50), HProcExchInterID int, HProcExchEntryID int, HProcExchBillNo varchar(50), HMaterID int, HProcID int,
+  HICMOQty int, HPlanQty int, HEndWorkTime datetime, HSourceID int, HGroupID int, HDeptID int, HEmpID int, HReportType varchar(50),
+  HBarCode varchar(50), HAddr varchar(50), HBarCodeMaker varchar(50), HBarCodeMakeDate datetime, HQty int, HBadCount int, HWasterQty int,
+  HWasterQty2 int, HSelfBadCount int, HPieceQty int)
+go
+create table Sc_MESEndWorkBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Sc_MESStopWorkBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HICMOInterID int, HICMOBillNo varchar(50), HProcPlanInterID int, HProcPlanEntryID int,
+  HProcPlanBillNo varchar(50), HProcExchInterID int, HProcExchEntryID int, HProcExchBillNo varchar(50), HMaterID int, HProcID int,
+  HICMOQty int, HPlanQty int, HStopBeginWorkTime datetime, HStopEndWorkTime datetime, HSourceID int, HGroupID int, HDeptID int, HEmpID int,
+  HReportType varchar(50), HBarCode varchar(50), HAddr varchar(50), HBarCodeMaker varchar(50), HBarCodeMakeDate datetime,
+  HStopReason varchar(255))
+go
+create table Sc_MESStopWorkBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Sc_StationInBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HICMOInterID int, HICMOBillNo varchar(50), HProcPlanInterID int, HProcPlanEntryID int,
+  HProcPlanBillNo varchar(50), HProcExchInterID int, HProcExchEntryID int, HProcExchBillNo varchar(50), HMaterID int, HProcID int,
+  HICMOQty int, HPlanQty int, HStationInTime datetime, HSourceID int, HGroupID int, HDeptID int, HEmpID int, HReportType varchar(50),
+  HBarCode varchar(50), HAddr varchar(50), HBarCodeMaker varchar(50), HBarCodeMakeDate datetime)
+go
+create table Sc_StationInBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+create table Sc_StationOutBillMain (HInterID int primary key, HBillNo varchar(50), HDate datetime, HYear int, HPeriod int,
+  HCheckItemNowID int, HCheckItemNextID int, HCheckFlowID int, HRemark varchar(255), HBillStatus int, HBillType varchar(50),
+  HBillSubType varchar(50), HMaker varchar(50), HMakeDate datetime, HUpDateDate datetime, HUpDater varchar(50), HBackDate datetime,
+  HBacker varchar(50), HCheckDate datetime, HChecker varchar(50), HCloseDate datetime, HCloseMan varchar(50), HDeleteDate datetime,
+  HDeleteMan varchar(50), HPrintQty int, HICMOInterID int, HICMOBillNo varchar(50), HProcPlanInterID int, HProcPlanEntryID int,
+  HProcPlanBillNo varchar(50), HProcExchInterID int, HProcExchEntryID int, HProcExchBillNo varchar(50), HMaterID int, HProcID int,
+  HICMOQty int, HPlanQty int, HStationOutTime datetime, HSourceID int, HGroupID int, HDeptID int, HEmpID int, HReportType varchar(50),
+  HBarCode varchar(50), HAddr varchar(50), HBarCodeMaker varchar(50), HBarCodeMakeDate datetime)
+go
+create table Sc_StationOutBillSub (HInterID int, HEntryID int, primary key (HInterID, HEntryID))
+go
+-- Packing lines as the handheld lists them.
+create view h_v_Sc_PackUnionBillSub as
+select HInterID, HEntryID, HBarCode, HBarCode_Pack, HMaterID, HUnitID, HQty, HScanDate, HStatus, HRemark
+from Sc_PackUnionBillSub
+go
+-- The on-hand stock of one material in one warehouse, from K3's inventory; no row when there is none.
+create procedure h_p_Kf_Get_ICInventoryQty @HMaterID bigint, @HWhID bigint as
+select sum(FQty) HQty from K3.dbo.ICInventory where FItemID=@HMaterID and FStockID=@HWhID group by FItemID, FStockID
+go
+-- Starts the review flow of a sales order whose review row has just been written: 99 when the order
+-- has this one review, otherwise 0 and the message shown to the user.
+create procedure h_p_GetNextChecker_Order @HInterID int as
+select case when count(*)=1 then 99 else 0 end HBack,
+  case when count(*)=1 then '' else '该销售订单已有评审，不能重复提交！' end HRemark
+from K3_SeOrderBill_CheckExtend where HInterID=@HInterID
+go
 
 -- == K3 bills ==
 

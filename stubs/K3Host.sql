@@ -18,6 +18,11 @@ create procedure p_UpdateBillRelateData @FTranType int, @FInterID int, @HeadTabl
 return
 go
 
+-- == Local bills ==
+-- On-hand stock: the quantity of a material in a warehouse (read by the Local h_p_Kf_Get_ICInventoryQty).
+create table ICInventory (FItemID int, FStockID int, FQty decimal(18,4))
+go
+
 -- == Basic data ==
 
 -- == K3 bills ==
