@@ -186,7 +186,7 @@ namespace DAL.Tests
             Assert.Equal(new object[] { "SEORD501", 12L, "C012", "clerk", new DateTime(2026, 12, 1).ToShortDateString(), "tester", "within limit", "tester", 1L },
                 new object[] { oReview.omodel.HBillNo, oReview.omodel.HCusID, oReview.omodel.HCusNumber, oReview.omodel.HDataChecker,
                     oReview.omodel.HDataCheckDate, oReview.omodel.HOverRateChecker, oReview.omodel.HOverRateCheckNote, oReview.omodel.HBacker, oReview.omodel.HStatus });
-            Assert.Equal(DateTime.Today, oReview.omodel.HBackDate.Date);
+            Assert.True((DateTime.Now - oReview.omodel.HBackDate).Duration() < TimeSpan.FromMinutes(5));
 
             Assert.True(oReview.DeleteBill(oReview.omodel.HItemID, ref s));
             Assert.False(oReview.ShowBill(501, ref s));
@@ -216,7 +216,7 @@ namespace DAL.Tests
             Assert.Equal(new object[] { "clerk", DBNull.Value, DBNull.Value, "tester", "cost ok", DBNull.Value },
                 new object[] { oRow["HDataChecker"], oRow["HOverRateChecker"], oRow["HProdAbilityChecker"], oRow["HCostChecker"],
                     oRow["HCostCheckNote"], oRow["HAccAgeChecker"] });
-            Assert.Equal(DateTime.Today, ((DateTime)oRow["HCostCheckDate"]).Date);
+            Assert.True((DateTime.Now - (DateTime)oRow["HCostCheckDate"]).Duration() < TimeSpan.FromMinutes(5));
         }
 
         [Fact]
