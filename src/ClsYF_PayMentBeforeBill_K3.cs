@@ -58,13 +58,13 @@ namespace DAL
                 {
                     // BillType is quoted here but written unquoted in the inserts, so it must stay
                     // a numeric string.
-                    sql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FBillNo ='" + SqlEscape(sBillNo) + "'";
+                    sql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlEscape(sBillNo) + "'";
                 }
                 else
                 {
                     // When editing, the bill's own row is excluded so saving it unchanged is not
                     // reported as a duplicate.
-                    sql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FBillNo ='" + SqlEscape(sBillNo) + "' and FBillID<>" + lngBillKey;
+                    sql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlEscape(sBillNo) + "' and FBillID<>" + lngBillKey;
                 }
 
                 System.Data.DataSet ods = this.oK3Cn.RunProcReturn(sql, "t_RP_NewReceiveBill");

@@ -63,12 +63,12 @@ namespace DAL
                 // the row whose FBillID equals lngBillKey is left out of the check.
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
 
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
                 }
                 DataSet oDstemp = oK3Cn.RunProcReturn(sSql, "t_RP_NewReceiveBill");
                 // Only the row count matters here; the returned FBillID values are not read.

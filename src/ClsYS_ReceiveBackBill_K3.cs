@@ -70,11 +70,11 @@ namespace DAL
                 // duplicate.
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey + "";
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey + "";
                 }
 
                 DataSet rsCheck = oK3Cn.RunProcReturn(sSql, "t_RP_NewReceiveBill");

@@ -63,14 +63,14 @@ namespace DAL
                 DataSet dSet = new DataSet();
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) + 
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlStr(sBillNo) + 
                                                               "'";
                 }
                 else
                 {
                     // When editing, the bill's own row is excluded so that keeping its current
                     // number does not count as a duplicate.
-                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) +
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + BillType + "' and FNumber ='" + SqlStr(sBillNo) +
                                                               "' and FBillID<>" + lngBillKey.ToString();
                 }
                 dSet = oK3Cn.RunProcReturn(sSql, "t_RP_NewReceiveBill");

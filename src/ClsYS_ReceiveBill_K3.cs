@@ -62,11 +62,11 @@ namespace DAL
                 string str = "";
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
-                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
+                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
                 }
                 DataSet set = this.oK3Cn.RunProcReturn(str, "t_RP_NewReceiveBill");
                 if (set.Tables[0].Rows.Count > 0)
