@@ -43,5 +43,16 @@ go
 -- == Local bills ==
 
 -- == K3 bills ==
+-- The web approval of a K3 bill (its K3 internal ID and bill type): accepted (1) or refused (0).
+create table Web_BillCheck (HInterID bigint, HBillType bigint, HAccept bit, HCheckDate datetime, primary key (HInterID, HBillType))
+go
+create procedure h_p_Web_WebAccept @InterID bigint, @BillType bigint as
+delete from Web_BillCheck where HInterID=@InterID and HBillType=@BillType;
+insert into Web_BillCheck (HInterID, HBillType, HAccept, HCheckDate) values (@InterID, @BillType, 1, getdate())
+go
+create procedure h_p_Web_WebRefuse @InterID bigint, @BillType bigint as
+delete from Web_BillCheck where HInterID=@InterID and HBillType=@BillType;
+insert into Web_BillCheck (HInterID, HBillType, HAccept, HCheckDate) values (@InterID, @BillType, 0, getdate())
+go
 
 -- == K3 stock bills ==

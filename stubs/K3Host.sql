@@ -21,5 +21,111 @@ go
 -- == Basic data ==
 
 -- == K3 bills ==
+-- Purchase orders (FTranType 71).
+create table POOrder (FInterID int primary key, FBillNo varchar(50), FBrNo varchar(10), FTranType int, FCancellation bit,
+  FStatus int, FSupplyID int, Fdate datetime, FCurrencyID int, FCheckDate datetime, FMangerID int, FDeptID int, FEmpID int,
+  FBillerID int, FExchangeRate decimal(18,4), FPOStyle int, FRelateBrID int, FMultiCheckDate1 datetime,
+  FMultiCheckDate2 datetime, FMultiCheckDate3 datetime, FMultiCheckDate4 datetime, FMultiCheckDate5 datetime,
+  FMultiCheckDate6 datetime, FSelTranType int, FBrID int, FExplanation varchar(255), FSettleID int, FSettleDate datetime,
+  FAreaPS int, FPOOrdBillNo varchar(50), FManageType int, FSysStatus int, FValidaterName varchar(80), FConsignee int,
+  FVersionNo varchar(20), FChangeDate datetime, FChangeUser int, FChangeCauses varchar(255), FChangeMark varchar(255),
+  FPrintCount int, FCustID int, FFetchAdd varchar(255))
+go
+create table POOrderEntry (FInterID int, FEntryID int, FBrNo varchar(10), FMapNumber varchar(80), FMapName varchar(255),
+  FItemID int, FAuxPropID int, FQty decimal(18,4), FUnitID int, Fauxqty decimal(18,4), FSecCoefficient decimal(18,4),
+  FSecQty decimal(18,4), Fauxprice decimal(18,4), FAuxTaxPrice decimal(18,4), Famount decimal(18,4), FTaxRate decimal(18,4),
+  FAuxPriceDiscount decimal(18,4), FDescount decimal(18,4), FCess decimal(18,4), FTaxAmount decimal(18,4),
+  FAllAmount decimal(18,4), Fdate datetime, Fnote varchar(255), FSourceBillNo varchar(50), FSourceTranType int,
+  FSourceInterID int, FSourceEntryID int, FContractBillNo varchar(50), FContractInterID int, FContractEntryID int,
+  FAuxQtyInvoice decimal(18,4), FSecInvoiceQty decimal(18,4), FQtyInvoice decimal(18,4), FMrpLockFlag int,
+  FReceiveAmountFor_Commit decimal(18,4), FPlanMode int, FMTONo varchar(50), primary key (FInterID, FEntryID))
+go
+-- Purchase requisition lines, the source bills of the orders.
+create table POrequestEntry (FInterID int, FEntryID int, FItemID int, FQty decimal(18,4), FAuxQty decimal(18,4),
+  FCommitQty decimal(18,4), FAuxCommitQty decimal(18,4), FMRPClosed int, primary key (FInterID, FEntryID))
+go
+-- Purchase return notices (FTranType 73).
+create table POInStock (FInterID int primary key, FBillNo varchar(50), FTranType int, Fdate datetime, FBillerID int,
+  FCheckDate datetime, FCheckerID int, FPrintCount int, Fnote varchar(255), FSupplyID int, FFetchAdd varchar(255),
+  FPOStyle int, FCurrencyID int, FExchangeRate decimal(18,4), FStockID int, FEmpID int, FFManagerID int, FDeptID int,
+  FExplanation varchar(255))
+go
+create table POInStockEntry (FInterID int, FEntryID int, FItemID int, FAuxPropID int, FUnitID int, FKFDate datetime,
+  FSecCoefficient decimal(18,4), FQty decimal(18,4), Fauxprice decimal(18,4), Famount decimal(18,4), FStockID int,
+  FDCSPID int, Fnote varchar(255), FSourceInterID int, FSourceEntryID int, FSourceTranType int, FSourceBillNo varchar(50),
+  primary key (FInterID, FEntryID))
+go
+-- Purchase invoices: ordinary (FTranType 76) and special (75).
+create table ICPurchase (FInterID int primary key, FBillNo varchar(50), FTranType int, Fdate datetime, FBillerID int,
+  FCheckDate datetime, FCheckerID int, Fnote varchar(255), FSupplyID int, FSettleDate datetime, FInvStyle int,
+  FCussentAcctID int, FCurrencyID int, FExchangeRate decimal(18,4), FDeptID int, FManagerID int, FEmpID int,
+  FBillerName varchar(80), FROB int, FBank int, FPOStyle int, FAddress varchar(255), FTaxNum varchar(50), FPosterID int,
+  FHookerID int, FYearPeriod varchar(20))
+go
+create table ICPurchaseEntry (FInterID int, FEntryID int, FItemID int, FAuxPropID int, FUnitID int, Fauxqty decimal(18,4),
+  Fauxprice decimal(18,4), FSecCoefficient decimal(18,4), FDiscountRate decimal(18,4), FAuxPriceDiscount decimal(18,4),
+  Famount decimal(18,4), FStdAmount decimal(18,4), FAmtDiscount decimal(18,4), FStdAmtDiscount decimal(18,4),
+  FTaxRate decimal(18,4), FTaxAmount decimal(18,4), FStdTaxAmount decimal(18,4), FAmountMust decimal(18,4),
+  FNoMust decimal(18,4), FDeductTax decimal(18,4), Fnote varchar(255), FSourceInterID int, FSourceEntryID int,
+  FSourceTranType int, FSourceBillNo varchar(50), FAuxTaxPrice decimal(18,4), FAllAmount decimal(18,4),
+  primary key (FInterID, FEntryID))
+go
+-- Sales delivery (FTranType 83) and return (82) notices.
+create table SEOutStock (FInterID int primary key, FBillNo varchar(50), FTranType int, Fdate datetime, FBillerID int,
+  FCheckDate datetime, FCheckerID int, FPrintCount int, Fnote varchar(255), FCustID int, FFetchAdd varchar(255),
+  FSalType int, FSettleID int, FCurrencyID int, FExchangeRate decimal(18,4), FStockID int, FEmpID int, FManagerID int,
+  FDeptID int, FExplanation varchar(255))
+go
+create table SEOutStockEntry (FInterID int, FEntryID int, FItemID int, FAuxPropID int, FUnitID int, FFetchDate datetime,
+  FSecCoefficient decimal(18,4), FQty decimal(18,4), Fauxprice decimal(18,4), Famount decimal(18,4), FStockID int,
+  Fnote varchar(255), FSourceInterID int, FSourceEntryID int, FSourceTranType int, FSourceBillNo varchar(50),
+  primary key (FInterID, FEntryID))
+go
+-- Sales invoices: ordinary (FTranType 86) and special (80).
+create table ICSale (FInterID int primary key, FBillNo varchar(50), FTranType int, Fdate datetime, FBillerID int,
+  FCheckDate datetime, FCheckerID int, Fnote varchar(255), FCustID int, FSettleDate datetime, FSaleStyle int,
+  FCussentAcctID int, FCurrencyID int, FExchangeRate decimal(18,4), FDeptID int, FManagerID int, FEmpID int, FROB int,
+  FBank int, FSettleID int, FAddress varchar(255), FTaxNum varchar(50))
+go
+create table ICSaleEntry (FInterID int, FEntryID int, FItemID int, FAuxPropID int, FUnitID int, Fauxqty decimal(18,4),
+  FSecQty decimal(18,4), Fauxprice decimal(18,4), FSecCoefficient decimal(18,4), FDiscountRate decimal(18,4),
+  FAmtDiscount decimal(18,4), FStdAmtDiscount decimal(18,4), FAuxPriceDiscount decimal(18,4), FBatchNo varchar(50),
+  Famount decimal(18,4), FStdAmount decimal(18,4), FTaxRate decimal(18,4), FTaxAmount decimal(18,4),
+  FStdTaxAmount decimal(18,4), FAllAmount decimal(18,4), FStdAllAmount decimal(18,4), Fnote varchar(255),
+  FOrderInterID int, FOrderEntryID int, FOrderBillNo varchar(50), FSourceInterID int, FSourceEntryID int,
+  FSourceTranType int, FSourceBillNo varchar(50), FAuxTaxPrice decimal(18,4), primary key (FInterID, FEntryID))
+go
+-- Receipts and payments. The payment/receipt classes (FClassTypeID) write and read the first column set; the
+-- receipt document class (FTranType 1000) reads the second, from FInterID on.
+create table t_RP_NewReceiveBill (FBillID int primary key, FNumber varchar(50), FBillNo varchar(50), FBillType int, FPre int,
+  FRP int, FClassTypeID int, FDate datetime, FFincDate datetime, FItemClassID int, FRPBank_Pay varchar(255),
+  FBankAcct_Pay varchar(80), FAccountID int, FRPBank varchar(255), FBankAcct varchar(80), FCurrencyID int,
+  FExchangeRate decimal(18,4), FReceiveCyID int, FAmount decimal(18,4), FAmountFor decimal(18,4),
+  FReceiveAmount decimal(18,4), FReceiveAmountFor decimal(18,4), FDiscountAmount decimal(18,4),
+  FDiscountAmountFor decimal(18,4), FContractID int, FContractNo varchar(50), FCustomer int, FDepartment int,
+  FEmployee int, FExplanation varchar(255),
+  FInterID int, FTranType int, FBillerID int, FCheckDate datetime, FCheckerID int, FPrintCount int, Fnote varchar(255),
+  FSupplyID int, FFetchAdd varchar(255), FPOStyle int, FStockID int, FEmpID int, FFManagerID int, FDeptID int)
+go
+create table t_rp_ARBillOfSH (FEntryID int identity(1,1) primary key, FBillID int, FContractNo varchar(50), FItemID int,
+  FAuxPropID int, FUnitID int, FQuantity decimal(18,4), FTaxPrice decimal(18,4), FAccountID int, FReceiveCyID int,
+  FReceiveCyName varchar(80), FReceiveExchangeRate decimal(18,4), FReceiveAmount decimal(18,4),
+  FReceiveAmountFor decimal(18,4), FSettleCyID int, FSettleCyName varchar(80), FSettleExchangeRate decimal(18,4),
+  FSettleQuantity decimal(18,4), FSettleAmount decimal(18,4), FSettleAmountFor decimal(18,4), FDiscount decimal(18,4),
+  FDiscountFor decimal(18,4),
+  FInterID int, FKFDate datetime, FSecCoefficient decimal(18,4), FQty decimal(18,4), Fauxprice decimal(18,4),
+  Famount decimal(18,4), FStockID int, FDCSPID int, Fnote varchar(255), FSourceInterID int, FSourceEntryID int,
+  FSourceTranType int, FSourceBillNo varchar(50))
+go
+-- Subcontract (entrust) orders (FTranType 1007105).
+create table ICSubContract (FInterID int primary key, FBillNo varchar(50), FTranType int, Fdate datetime, FBillerID int,
+  FCheckDate datetime, FCheckerID int, FSupplyID int, FCurrencyID int, FExchangeRate decimal(18,4), FEmployee int,
+  FMangerID int, FDepartment int, FPOOrdBillNo varchar(50), FCancellation bit, FClosed bit)
+go
+create table ICSubContractEntry (FInterID int, FEntryID int, FItemID int, FUnitID int, FAuxQty decimal(18,4),
+  FSecQty decimal(18,4), FQty decimal(18,4), Fauxprice decimal(18,4), FAuxTaxPrice decimal(18,4), Famount decimal(18,4),
+  FDiscountRate decimal(18,4), FTaxRate decimal(18,4), FTaxAmount decimal(18,4), FAllAmount decimal(18,4),
+  Fnote varchar(255), primary key (FInterID, FEntryID))
+go
 
 -- == K3 stock bills ==
