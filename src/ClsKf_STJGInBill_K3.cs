@@ -70,10 +70,9 @@ namespace DAL
                 // The key passed in overrides whatever HInterID the model held, so the rewritten
                 // header and lines keep the bill's existing internal ID.
                 omodel.HInterID = lngBillKey;
-                // FBillerID is filled from HMaker, the maker's name, while the HBillerID found
-                // above is not used in this statement. FUpStockWhenSave is written as 1, and FROB
-                // takes HRedBlueFlag.
-                oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                // FBillerID takes the HBillerID found above. FUpStockWhenSave is written as 1, and
+                // FROB takes HRedBlueFlag.
+                oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
                 // Each line is stamped with the header's internal ID before insert; an empty
                 // DetailColl saves a header with no lines and still succeeds.
@@ -132,7 +131,7 @@ namespace DAL
 
                 oCnK3.BeginTran();
 
-                oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
                 foreach (Model.ClsKf_STJGInBillSub_K3 omodel1 in DetailColl)
                 {
@@ -277,13 +276,11 @@ namespace DAL
                 // duplicate.
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    // FTranType is compared with MvarItemKey ("ICSTJGBill"), while saves write
-                    // BillType ("92") into FTranType.
-                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
-                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey;
+                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey;
                 }
 
                 DataSet rs = oCnK3.RunProcReturn(sSql, "ICSTJGBill");
@@ -357,7 +354,7 @@ namespace DAL
                 oCnK3.RunProc("EXEC h_p_Kf_STJGInBillSub_Insert_K3 "+omodel.HInterID.ToString()+",'"+SqlText(omodel.HBillNo)+"'");
                 // The header is inserted after the lines are built, and the related-data update
                 // comes last, when both header and lines exist.
-                oCnK3.RunProc("Insert Into ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                oCnK3.RunProc("Insert Into ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
                                
                 oCnK3.RunProc("EXEC p_UpdateBillRelateData " + BillType + "," + omodel.HInterID.ToString() + ",'ICSTJGBill','ICSTJGBillEntry'");
                 
@@ -384,7 +381,7 @@ namespace DAL
                 oCnK3.BeginTran();
                 oCnK3.RunProc("Delete From ICSTJGBill  where FInterID=" + omodel.HInterID.ToString());
                 oCnK3.RunProc("EXEC h_p_Kf_STJGInBillSub_Insert_K3 " + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "'");
-                oCnK3.RunProc("INSERT INTO ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                oCnK3.RunProc("INSERT INTO ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDCStockID,FFManagerID,FSManagerID)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
                 // Both procedures run inside the same transaction as the inserts, so a failure in
                 // either one rolls back the whole posting.

@@ -73,10 +73,9 @@ namespace DAL
 
                 omodel.HInterID = lngBillKey;
 
-                // FBillerID receives the HMaker text while HBillerID, resolved above, is not
-                // written in this statement.
+                // FBillerID receives the HBillerID resolved above.
                 oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDeptID,Fuse,FSCStockID,FFManagerID,FSManagerID)" +
-                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() +
+                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() +
                     "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
 
@@ -143,7 +142,7 @@ namespace DAL
 
 
                 oCnK3.RunProc("INSERT INTO ICSTJGBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDeptID,Fuse,FSCStockID,FFManagerID,FSManagerID)" +
-                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() +
+                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() +
                     "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
 
@@ -283,9 +282,9 @@ namespace DAL
                 // A new bill checks the number against every slip; an existing bill excludes its
                 // own FInterID so saving it unchanged does not report itself as a duplicate.
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
-                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 else
-                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey.ToString();
+                    sSql = "Select FInterID from ICSTJGBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey.ToString();
                 Ds = oCnK3.RunProcReturn(sSql, "ICSTJGBill");
                 if (Ds.Tables[0].Rows.Count != 0)
                 {
@@ -359,7 +358,7 @@ namespace DAL
               
 
                 oCnK3.RunProc("Insert Into ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDeptID,Fuse,FSCStockID,FFManagerID,FSManagerID)VALUES ("
-                        + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                        + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
                 //供应链建立与上层单据的关联关系
                 oCnK3.RunProc("EXEC p_UpdateBillRelateData " + BillType + "," + omodel.HInterID.ToString() + ",'ICSTJGBill','ICSTJGBillEntry'");
@@ -391,7 +390,7 @@ namespace DAL
               
 
                 oCnK3.RunProc("INSERT INTO ICSTJGBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FCustID,FDeptID,Fuse,FSCStockID,FFManagerID,FSManagerID)" +
-                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
+                    "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1," + omodel.HRedBlueFlag.ToString() + ",'" + omodel.HDate.ToShortDateString() + "',Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + ",'" + SqlText(omodel.Huse) + "'," + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ") ");
 
                 //供应链建立与上层单据的关联关系
                 oCnK3.RunProc("EXEC h_p_K3_UpdateBillRelateData_STJGOut_Back_New " + omodel.HInterID.ToString());
@@ -448,12 +447,10 @@ namespace DAL
             {
                 oCn.BeginTran();
 
-                // Both arguments passed here are sHSourceEntryID; sHSourceInterID is not used by
-                // this method.
-                oCn.RunProc("EXEC h_p_Kf_ICSTJGBillSub_WMS_RowInsert " + sHSourceEntryID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + BillType + "'");
+                oCn.RunProc("EXEC h_p_Kf_ICSTJGBillSub_WMS_RowInsert " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + BillType + "'");
                 // The status update runs in the same transaction as the row insert, so a failure
                 // in either leaves both undone.
-                oCn.RunProc("EXEC h_p_K3_STJGOut_Status_UPDate " + sHSourceEntryID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + BillType + "'");
+                oCn.RunProc("EXEC h_p_K3_STJGOut_Status_UPDate " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + BillType + "'");
 
                 sReturn = "新增成功！";
                 oCn.Commit();

@@ -104,7 +104,7 @@ namespace DAL
                 //重新填加单据
                 omodel.HInterID = lngBillKey;
                 //插入表头数据
-                oCnK3.RunProc("INSERT INTO ZPStockBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
+                oCnK3.RunProc("INSERT INTO ZPStockBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
                 foreach (ClsKf_VirtualStockInBillSub_K3 omodelSub in DetailColl)
                 {
                     //插入表身
@@ -159,7 +159,7 @@ namespace DAL
                 omodel.HInterID = ClsPub.isLong(Ds.Tables[0].Rows[0][0]);
                 //插入表头数据
                 oCnK3.BeginTran();
-                oCnK3.RunProc("INSERT INTO ZPStockBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
+                oCnK3.RunProc("INSERT INTO ZPStockBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
                 foreach (ClsKf_VirtualStockInBillSub_K3 omodelSub in DetailColl)
                 {
                     //插入表身
@@ -339,11 +339,11 @@ namespace DAL
                     // When adding, any row with the same number counts as a duplicate. When
                     // editing, the bill's own row is excluded by FInterID, so saving an unchanged
                     // number is not reported.
-                    sSql = "Select FInterID from ZPStockBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FInterID from ZPStockBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
-                    sSql = "Select FInterID from ZPStockBill where FTranType='" + MvarItemKey + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey.ToString();
+                    sSql = "Select FInterID from ZPStockBill where FTranType='" + BillType + "' and FBillNo ='" + SqlText(sBillNo) + "' and FInterID<>" + lngBillKey.ToString();
                 }
                 DataSet Ds = oCnK3.RunProcReturn(sSql, "ZPStockBill");
                 if (Ds.Tables[0].Rows.Count > 0)
@@ -431,7 +431,7 @@ namespace DAL
                 // inside the same transaction.
                 oCnK3.RunProc("EXEC h_p_Kf_VirtualStockInBillSub_Insert_K3 " + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "'");
                 //插入表头数据
-                oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
+                oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
 
                 // The two procedures below run only after the header row exists; the forward
                 // posting and its rollback twin differ only in this procedure's name.
@@ -468,7 +468,7 @@ namespace DAL
                 oCnK3.RunProc("Delete From ZPStockBill  where FInterID=" + omodel.HInterID.ToString());
                 oCnK3.RunProc("EXEC h_p_Kf_VirtualStockInBillSub_Insert_K3 " + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "'");
                 //插入表头数据
-                oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null,'" + SqlText(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
+                oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4,FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlText(omodel.HBillNo) + "','0','" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
 
                 // This is the only step that differs from AddBill_PDA; the header and line rebuild
                 // above is the same.
@@ -526,13 +526,11 @@ namespace DAL
             {
                 oCn.BeginTran();
                
-                // The same entry-ID argument is passed in both of the first two positions, and
-                // sHSourceInterID is not used in this method.
-                oCn.RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_RowInsert " + sHSourceEntryID.ToString() + ","+sHSourceEntryID.ToString()+",'"+this.BillType +"'");
+                oCn.RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_RowInsert " + sHSourceInterID.ToString() + ","+sHSourceEntryID.ToString()+",'"+this.BillType +"'");
 
                 // This runs in the same oCn transaction as the row insert, so the status update
                 // and the inserted row commit or roll back together.
-                oCn.RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " + sHSourceEntryID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + this.BillType + "'");
+                oCn.RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString() + ",'" + this.BillType + "'");
 
                 sReturn = "新增成功！";
 

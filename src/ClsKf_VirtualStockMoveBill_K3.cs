@@ -96,7 +96,7 @@ namespace DAL
                     + ")"
                     + "VALUES ("
                     + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "'" + ",'0'" + ",'" + BillType + "'" + ",0,0,1,'"
-                    + omodel.HDate.ToShortDateString() + "',Null" + ",'" + SqlStr(omodel.HMaker) + "'"
+                    + omodel.HDate.ToShortDateString() + "',Null" + "," + omodel.HBillerID.ToString()
                     + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",0," + omodel.HSCWHID.ToString() + ","
                     + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                     + ") ");
@@ -184,7 +184,7 @@ namespace DAL
                     + ")"
                     + "VALUES ("
                     + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "'" + ",'0'" + ",'" + BillType + "'" + ",0,0,1,'"
-                    + omodel.HDate.ToShortDateString() + "',Null" + ",'" + SqlStr(omodel.HMaker) + "'"
+                    + omodel.HDate.ToShortDateString() + "',Null" + "," + omodel.HBillerID.ToString()
                     + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",0," + omodel.HSCWHID.ToString() + ","
                     + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                     + ") ");
@@ -342,12 +342,11 @@ namespace DAL
                 // excluded by lngBillKey.
                 if (oBillStatus == Pub_Class.ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    // The filter uses MvarItemKey, but the saves write BillType into FTranType.
-                    sSql = "Select FInterID from POStockBill where FTranType='" + this.MvarItemKey + "' and FBillNo ='" + SqlStr(sBillNo) + "'";
+                    sSql = "Select FInterID from POStockBill where FTranType='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) + "'";
                 }
                 else
                 {
-                    sSql = "Select FInterID from POStockBill where FTranType='" + this.MvarItemKey + "' and FBillNo ='" + SqlStr(sBillNo) + "'" + " and FInterID<>" + lngBillKey.ToString();
+                    sSql = "Select FInterID from POStockBill where FTranType='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) + "'" + " and FInterID<>" + lngBillKey.ToString();
                 }
                 DataSet ds = oCnK3.RunProcReturn(sSql, "POStockBill");
                 if (ds.Tables[0].Rows.Count != 0)
@@ -435,7 +434,7 @@ namespace DAL
                     + ")"
                     + "VALUES ("
                     + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "'" + ",'0'" + ",'" + BillType + "'" + ",0,0,1,'"
-                    + omodel.HDate.ToShortDateString() + "',Null" + ",'" + SqlStr(omodel.HMaker) + "'"
+                    + omodel.HDate.ToShortDateString() + "',Null" + "," + omodel.HBillerID.ToString()
                     + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",0," + omodel.HSCWHID.ToString() + ","
                     + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                     + ") ");
@@ -487,7 +486,7 @@ namespace DAL
                     + ")"
                     + "VALUES ("
                     + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "'" + ",'0'" + ",'" + BillType + "'" + ",0,0,1,'"
-                    + omodel.HDate.ToShortDateString() + "',Null" + ",'" + SqlStr(omodel.HMaker) + "'"
+                    + omodel.HDate.ToShortDateString() + "',Null" + "," + omodel.HBillerID.ToString()
                     + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",Null" + ",0," + omodel.HSCWHID.ToString() + ","
                     + omodel.HWHID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                     + ") ");
@@ -547,10 +546,8 @@ namespace DAL
             try
             {
                 oCn.BeginTran();
-                // The entry id is passed as the first two arguments, and sHSourceInterID is not
-                // used.
-                oCn.RunProc("EXEC h_p_Kf_POStockBillSub_WMS_RowInsert " + sHSourceEntryID.ToString() + "," + sHSourceEntryID.ToString() + ",'"+BillType+"'");
-                oCn.RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " +sHSourceEntryID.ToString()+","+sHSourceEntryID.ToString()+",'"+BillType+"'");
+                oCn.RunProc("EXEC h_p_Kf_POStockBillSub_WMS_RowInsert " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString() + ",'"+BillType+"'");
+                oCn.RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " +sHSourceInterID.ToString()+","+sHSourceEntryID.ToString()+",'"+BillType+"'");
                 sReturn = "新增成功！";
                 oCn.Commit();
                 return true;

@@ -95,7 +95,7 @@ namespace DAL
                     + ",FManagerID,FFManagerID,FSManagerID,FExplanation)VALUES ("
                     + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "','0'"
                     + ",'" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,"
-                    + "Null,'" + SqlStr(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + ","
+                    + "Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString() + ","
                     + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + ","
                     + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
@@ -172,7 +172,7 @@ namespace DAL
 		                    "FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,"
                              + "FSManagerID,FExplanation)VALUES (" + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "','0'"
                              + ",'" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,"
-                             + "Null,'" + SqlStr(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + ","
+                             + "Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0," + omodel.HSupplyID.ToString() + ","
                              + omodel.HCustID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + "," + omodel.HWHID.ToString() + ","
                              + omodel.HManagerID.ToString() + "," + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString() + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
@@ -393,7 +393,7 @@ namespace DAL
 
                                                  + "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "','0'"
                                                  + ",'" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,"
-                                                 + "Null,'" + SqlStr(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0,"
+                                                 + "Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0,"
                                                  + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString()
                                                  + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString()
                                                  + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + ","
@@ -437,7 +437,7 @@ namespace DAL
 
                                                  + "VALUES (" + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "','0'"
                                                  + ",'" + BillType + "',0,0,1,1,'" + omodel.HDate.ToShortDateString() + "',0,"
-                                                 + "Null,'" + SqlStr(omodel.HMaker) + "',Null,Null,Null,Null,Null,Null,0,"
+                                                 + "Null," + omodel.HBillerID.ToString() + ",Null,Null,Null,Null,Null,Null,0,"
                                                  + omodel.HSupplyID.ToString() + "," + omodel.HCustID.ToString()
                                                  + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString()
                                                  + "," + omodel.HWHID.ToString() + "," + omodel.HManagerID.ToString() + ","
