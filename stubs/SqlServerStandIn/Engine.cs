@@ -4,8 +4,8 @@
 // procedure that does nothing); exec with positional arguments and output variables; create
 // procedure (kept in a table of the file, its statements run with the arguments bound to the
 // @parameters, the last select being the result); top N; with (nolock); isnull; Database.dbo.Table;
-// delete and insert without from/into; create table with T-SQL types and identity. Values come
-// back typed as SQL Server gives them: datetime, bit, int, decimal.
+// create table with T-SQL types and identity. Values come back typed as SQL Server gives them:
+// datetime, bit, int, decimal.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -280,7 +280,7 @@ namespace SqlServerStandIn
             {
                 return System.Convert.ToString(oValue, CultureInfo.CurrentCulture);
             }
-            return ToType(oValue, oType);
+            return ToType(oValue, oType ?? typeof(object));
         }
 
         private static string Translate(string sSql)
@@ -288,18 +288,15 @@ namespace SqlServerStandIn
             string s = Regex.Replace(sSql, @"with\s*\(\s*nolock\s*\)", " ", Opt);
             s = Regex.Replace(s, @"\b(\w+)\.dbo\.(\w+)", "$1.$2", Opt);
             s = Regex.Replace(s, @"\bisnull\s*\(", "ifnull(", Opt);
-            s = Regex.Replace(s, @"^\s*delete\s+(?!from\b)", "delete from ", Opt);
-            s = Regex.Replace(s, @"^\s*insert\s+(?!into\b)", "insert into ", Opt);
-            Match m = Regex.Match(s, @"^(\s*select\s+(?:distinct\s+)?)top\s+(\d+)\s", Opt);
+            Match m = Regex.Match(s, @"^(\s*select\s+)top\s+(\d+)\s", Opt);
             if (m.Success)
             {
                 s = m.Groups[1].Value + s.Substring(m.Length) + " limit " + m.Groups[2].Value;
             }
             if (Regex.IsMatch(s, @"^\s*create\s+table\s", Opt))
             {
-                s = Regex.Replace(s, @"\b(\w+)\s+(?:big)?int\s+identity\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+not\s+null|\s+primary\s+key)*", "$1 integer primary key autoincrement", Opt);
-                s = Regex.Replace(s, @"\b(\w+)\s+(datetime|smalldatetime|date|bit|int|bigint|smallint|tinyint|decimal|numeric|money|float|real|varchar|nvarchar|char|nchar|text|ntext)\b", "$1 SS$2", Opt);
-                s = Regex.Replace(s, @"\(\s*max\s*\)", "(4000)", Opt);
+                s = Regex.Replace(s, @"\b(\w+)\s+int\s+identity\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+not\s+null|\s+primary\s+key)*", "$1 integer primary key autoincrement", Opt);
+                s = Regex.Replace(s, @"\b(\w+)\s+(datetime|bit|int|bigint|decimal|float|varchar)\b", "$1 SS$2", Opt);
             }
             return s;
         }
@@ -360,14 +357,13 @@ namespace SqlServerStandIn
             }
             switch (s)
             {
-                case "datetime": case "smalldatetime": case "date": return typeof(DateTime);
+                case "datetime": return typeof(DateTime);
                 case "bit": return typeof(bool);
-                case "int": case "smallint": case "tinyint": return typeof(int);
+                case "int": return typeof(int);
                 case "bigint": return typeof(long);
-                case "decimal": case "numeric": case "money": return typeof(decimal);
+                case "decimal": return typeof(decimal);
                 case "float": return typeof(double);
-                case "real": return typeof(float);
-                case "varchar": case "nvarchar": case "char": case "nchar": case "text": case "ntext": return typeof(string);
+                case "varchar": return typeof(string);
                 default: return null;
             }
         }

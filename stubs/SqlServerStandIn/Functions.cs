@@ -11,7 +11,6 @@ namespace SqlServerStandIn
         {
             SqliteFunction.RegisterFunction(typeof(GetDate));
             SqliteFunction.RegisterFunction(typeof(Len));
-            SqliteFunction.RegisterFunction(typeof(Left));
             SqliteFunction.RegisterFunction(typeof(Concat));
         }
 
@@ -35,21 +34,6 @@ namespace SqlServerStandIn
             public override object Invoke(object[] args)
             {
                 return Null(args[0]) ? (object)DBNull.Value : (long)Convert.ToString(args[0]).TrimEnd(' ').Length;
-            }
-        }
-
-        [SqliteFunction(Name = "left", Arguments = 2, FuncType = FunctionType.Scalar)]
-        internal sealed class Left : SqliteFunction
-        {
-            public override object Invoke(object[] args)
-            {
-                if (Null(args[0]) || Null(args[1]))
-                {
-                    return DBNull.Value;
-                }
-                string sValue = Convert.ToString(args[0]);
-                int iLength = Math.Max(0, Math.Min(sValue.Length, Convert.ToInt32(args[1])));
-                return sValue.Substring(0, iLength);
             }
         }
 
