@@ -63,12 +63,12 @@ namespace DBUtility
                 {
                     return false;
                 }
-                DataGridViewRowCells(oView);
+                ReadPick(oView);
             }
             return GetInfoByID(oModel.HItemID);
         }
 
-        private void DataGridViewRowCells(frmHlpInfo oView)
+        private void ReadPick(frmHlpInfo oView)
         {
             System.Windows.Forms.DataGridViewRow oRow = oView.grdShow.CurrentRow;
             oModel = new ClsGy_Base_Model();
