@@ -23,16 +23,6 @@ namespace DAL.Tests
             return new ClsCNK3().RunProcReturn(sSql, "t").Tables[0];
         }
 
-        private static object Field(object o, string sName)
-        {
-            return o.GetType().GetField(sName).GetValue(o);
-        }
-
-        private static void SetField(object o, string sName, object oValue)
-        {
-            o.GetType().GetField(sName).SetValue(o, oValue);
-        }
-
         // Calls a job that the bill class declares itself (IsExistBillNo, DeleteBill) and gives
         // back its result and the message.
         private static bool Call(object oBill, string sMethod, ref string sReturn, params object[] oArgs)
@@ -231,20 +221,20 @@ namespace DAL.Tests
         private static ClsXt_BaseBill NewPayBill(Type oType, string sBillNo, params double[] dQuantities)
         {
             ClsXt_BaseBill oBill = (ClsXt_BaseBill)Activator.CreateInstance(oType);
-            object oMain = Field(oBill, "omodel");
-            SetField(oMain, "HBillNo", sBillNo);
-            SetField(oMain, "HDate", new DateTime(2026, 12, 13));
-            SetField(oMain, "HFincDate", new DateTime(2026, 12, 14));
-            SetField(oMain, "HAmount", 120.5);
-            SetField(oMain, "HCustomer", 3L);
-            SetField(oMain, "HExplanation", "Dec");
-            IList oLines = (IList)Field(oBill, "DetailColl");
+            object oMain = TestDb.Field(oBill, "omodel");
+            TestDb.SetField(oMain, "HBillNo", sBillNo);
+            TestDb.SetField(oMain, "HDate", new DateTime(2026, 12, 13));
+            TestDb.SetField(oMain, "HFincDate", new DateTime(2026, 12, 14));
+            TestDb.SetField(oMain, "HAmount", 120.5);
+            TestDb.SetField(oMain, "HCustomer", 3L);
+            TestDb.SetField(oMain, "HExplanation", "Dec");
+            IList oLines = (IList)TestDb.Field(oBill, "DetailColl");
             foreach (double dQty in dQuantities)
             {
                 object oSub = Activator.CreateInstance(oLines.GetType().GetGenericArguments()[0]);
-                SetField(oSub, "HMaterID", 7L);
-                SetField(oSub, "HQuantity", dQty);
-                SetField(oSub, "HReceiveCyName", "RMB");
+                TestDb.SetField(oSub, "HMaterID", 7L);
+                TestDb.SetField(oSub, "HQuantity", dQty);
+                TestDb.SetField(oSub, "HReceiveCyName", "RMB");
                 oLines.Add(oSub);
             }
             return oBill;
@@ -261,8 +251,8 @@ namespace DAL.Tests
             Assert.True(oFirst.AddBill(ref s));
             Assert.True(oSecond.AddBill(ref s));
 
-            Assert.Equal(1L, Field(Field(oFirst, "omodel"), "HInterID"));
-            Assert.Equal(2L, Field(Field(oSecond, "omodel"), "HInterID"));
+            Assert.Equal(1L, TestDb.Field(TestDb.Field(oFirst, "omodel"), "HInterID"));
+            Assert.Equal(2L, TestDb.Field(TestDb.Field(oSecond, "omodel"), "HInterID"));
             DataTable dt = K3Rows("select FBillID, FNumber, FClassTypeID, FBillType, FPre, FRP, FDate, FAmount from t_RP_NewReceiveBill order by FBillID");
             Assert.Equal(new object[] { 1, "R-1", iClassType, iBillType, iPre, iRP, new DateTime(2026, 12, 13), 120.5m }, dt.Rows[0].ItemArray);
             Assert.Equal("R-2", dt.Rows[1]["FNumber"]);
@@ -304,7 +294,7 @@ namespace DAL.Tests
             string s = "";
             NewPayBill(oType, "R-1", 2, 3).AddBill(ref s);
             ClsXt_BaseBill oBill = NewPayBill(oType, "R-1B", 9);
-            SetField(Field(oBill, "omodel"), "HInterID", 1L);
+            TestDb.SetField(TestDb.Field(oBill, "omodel"), "HInterID", 1L);
 
             Assert.True(oBill.ModifyBill(1, ref s));
 
@@ -324,11 +314,11 @@ namespace DAL.Tests
 
             Assert.True(oBill.ShowBill(5, ref s));
 
-            object oMain = Field(oBill, "omodel");
+            object oMain = TestDb.Field(oBill, "omodel");
             Assert.Equal(new object[] { 5L, "R-5", new DateTime(2026, 12, 13), new DateTime(2026, 12, 14), 11L, 80.0, "Bank A" },
-                new[] { "HInterID", "HBillNo", "HDate", "HFincDate", "HAccountid", "HAmount", "HRPBank" }.Select(f => Field(oMain, f)));
-            IList oLines = (IList)Field(oBill, "DetailColl");
-            Assert.Equal(new object[] { 8L, 2L, 6.0, "USD" }, new[] { "HMaterID", "HUnitID", "HQuantity", "HSettleCyName" }.Select(f => Field(oLines[1], f)));
+                new[] { "HInterID", "HBillNo", "HDate", "HFincDate", "HAccountid", "HAmount", "HRPBank" }.Select(f => TestDb.Field(oMain, f)));
+            IList oLines = (IList)TestDb.Field(oBill, "DetailColl");
+            Assert.Equal(new object[] { 8L, 2L, 6.0, "USD" }, new[] { "HMaterID", "HUnitID", "HQuantity", "HSettleCyName" }.Select(f => TestDb.Field(oLines[1], f)));
             Assert.Equal(2, oLines.Count);
             Assert.False(oBill.ShowBill(6, ref s));
         }
@@ -401,11 +391,11 @@ namespace DAL.Tests
 
             Assert.True(oBill.ShowBill(5, ref s));
 
-            object oMain = Field(oBill, "omodel");
-            Assert.Equal(new object[] { 5L, "K-5", new DateTime(2026, 12, 13) }, new[] { "HInterID", "HBillNo", "HDate" }.Select(f => Field(oMain, f)));
-            IList oLines = (IList)Field(oBill, "DetailColl");
+            object oMain = TestDb.Field(oBill, "omodel");
+            Assert.Equal(new object[] { 5L, "K-5", new DateTime(2026, 12, 13) }, new[] { "HInterID", "HBillNo", "HDate" }.Select(f => TestDb.Field(oMain, f)));
+            IList oLines = (IList)TestDb.Field(oBill, "DetailColl");
             Assert.Equal(new[] { "51:7:line 1", "52:8:line 2" },
-                oLines.Cast<object>().Select(o => Field(o, "HEntryID") + ":" + Field(o, "HMaterID") + ":" + Field(o, "HRemark")));
+                oLines.Cast<object>().Select(o => TestDb.Field(o, "HEntryID") + ":" + TestDb.Field(o, "HMaterID") + ":" + TestDb.Field(o, "HRemark")));
             Assert.False(oBill.ShowBill(6, ref s));
             Assert.Equal("单据未找到！", s);
         }

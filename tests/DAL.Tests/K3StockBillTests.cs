@@ -50,34 +50,34 @@ namespace DAL.Tests
 
             public object Main
             {
-                get { return Get(Cls, "omodel"); }
+                get { return TestDb.Field(Cls, "omodel"); }
             }
 
             public IList Lines
             {
-                get { return (IList)Get(Cls, "DetailColl"); }
+                get { return (IList)TestDb.Field(Cls, "DetailColl"); }
             }
 
             public IList Scheme
             {
-                get { return (IList)Get(Cls, "DetailSubColl"); }
+                get { return (IList)TestDb.Field(Cls, "DetailSubColl"); }
             }
 
             public void Header(long lInterID, string sBillNo)
             {
-                Set(Main, "HInterID", lInterID);
-                Set(Main, "HBillNo", sBillNo);
-                Set(Main, "HDate", new DateTime(2026, 12, 1));
-                Set(Main, "HWHID", 3);
+                TestDb.SetField(Main, "HInterID", lInterID);
+                TestDb.SetField(Main, "HBillNo", sBillNo);
+                TestDb.SetField(Main, "HDate", new DateTime(2026, 12, 1));
+                TestDb.SetField(Main, "HWHID", 3);
             }
 
             public void Line(long lEntryID, long lMaterID, double dQty)
             {
                 object oLine = Activator.CreateInstance(Lines.GetType().GetGenericArguments()[0]);
-                Set(oLine, "HEntryID", lEntryID);
-                Set(oLine, "HMaterID", lMaterID);
-                Set(oLine, "HQty", dQty);
-                Set(oLine, "HWHID", 3);
+                TestDb.SetField(oLine, "HEntryID", lEntryID);
+                TestDb.SetField(oLine, "HMaterID", lMaterID);
+                TestDb.SetField(oLine, "HQty", dQty);
+                TestDb.SetField(oLine, "HWHID", 3);
                 Lines.Add(oLine);
             }
 
@@ -104,17 +104,6 @@ namespace DAL.Tests
                     throw;
                 }
             }
-        }
-
-        private static object Get(object o, string sField)
-        {
-            return o.GetType().GetField(sField).GetValue(o);
-        }
-
-        private static void Set(object o, string sField, object oValue)
-        {
-            FieldInfo oField = o.GetType().GetField(sField);
-            oField.SetValue(o, Convert.ChangeType(oValue, oField.FieldType));
         }
 
         /// <summary>The rows of a query as "a,b;c,d".</summary>
@@ -162,7 +151,7 @@ namespace DAL.Tests
             string s = "";
 
             Assert.True(b.Cls.AddBill(ref s), s);
-            Assert.Equal(1L, Get(b.Main, "HInterID"));
+            Assert.Equal(1L, TestDb.Field(b.Main, "HInterID"));
             Assert.Equal("1,B1," + b.Type + ",7", K3("select FInterID, FBillNo, FTranType, FBillerID from " + b.Head));
             Assert.Equal("1,11,5,5;2,12,6.5,6.5", K3("select FEntryID, FItemID, Fauxqty, FQty from " + b.Entry + " order by FEntryID"));
 
@@ -176,7 +165,7 @@ namespace DAL.Tests
             ClsPub.CurUserName = "nobody";
             b.Lines.Clear();
             b.Line(1, 14, 2);
-            Set(b.Main, "HBillNo", "B1A");
+            TestDb.SetField(b.Main, "HBillNo", "B1A");
             Assert.True(b.Cls.ModifyBill(1, ref s), s);
             Assert.Equal("1,B1A,16394", K3("select FInterID, FBillNo, FBillerID from " + b.Head));
             Assert.Equal("1,1,14,2", K3("select FInterID, FEntryID, FItemID, FQty from " + b.Entry));
@@ -195,17 +184,17 @@ namespace DAL.Tests
 
             Bill c = new Bill(sKind);
             Assert.True(c.Cls.ShowBill(1, ref s), s);
-            Assert.Equal("B1", Get(c.Main, "HBillNo"));
-            Assert.Equal(new DateTime(2026, 12, 1), Get(c.Main, "HDate"));
-            Assert.Equal(3L, Get(c.Main, "HWHID"));
-            Assert.Equal("tester", Get(c.Main, "HMaker"));
-            Assert.Equal("", Get(c.Main, "HChecker"));
-            Assert.Equal("11:5:3,12:6:3", string.Join(",", c.Lines.Cast<object>().Select(o => Get(o, "HMaterID") + ":" + Get(o, "HQty") + ":" + Get(o, "HWHID"))));
+            Assert.Equal("B1", TestDb.Field(c.Main, "HBillNo"));
+            Assert.Equal(new DateTime(2026, 12, 1), TestDb.Field(c.Main, "HDate"));
+            Assert.Equal(3L, TestDb.Field(c.Main, "HWHID"));
+            Assert.Equal("tester", TestDb.Field(c.Main, "HMaker"));
+            Assert.Equal("", TestDb.Field(c.Main, "HChecker"));
+            Assert.Equal("11:5:3,12:6:3", string.Join(",", c.Lines.Cast<object>().Select(o => TestDb.Field(o, "HMaterID") + ":" + TestDb.Field(o, "HQty") + ":" + TestDb.Field(o, "HWHID"))));
 
             TestDb.K3("update " + b.Head + " set FBillerID=8, FCheckerID=7");
             Assert.True(c.Cls.ShowBill(1, ref s), s);
-            Assert.Equal("boss", Get(c.Main, "HMaker"));
-            Assert.Equal("tester", Get(c.Main, "HChecker"));
+            Assert.Equal("boss", TestDb.Field(c.Main, "HMaker"));
+            Assert.Equal("tester", TestDb.Field(c.Main, "HChecker"));
             Assert.Equal(2, c.Lines.Count);
 
             Assert.True(c.Call("DeleteBill", out s, 1L));
@@ -233,7 +222,7 @@ namespace DAL.Tests
             Bill b = new Bill(sKind);
             WarehouseLinesOfBill100(b, 2);
             b.Header(100, "P100");
-            Set(b.Main, "HBillerID", 8);
+            TestDb.SetField(b.Main, "HBillerID", 8);
             b.Line(5, 55, 55);
             string s;
 
@@ -287,7 +276,7 @@ namespace DAL.Tests
             Assert.True(b.Call("ShowBill_Scheme", out s, 100L), s);
             Assert.Equal("100:1:12:3:5:50:2:S50:" + b.Type + ";100:2:11:3:4:50:1:S50:" + b.Type,
                 string.Join(";", b.Scheme.Cast<object>().Select(o => string.Join(":", new[] { "HInterID", "HEntryID", "HMaterID", "HWhID", "HQty",
-                    "HSourceInterID", "HSourceEntryID", "HSourceBillNo", "HSourceBillType" }.Select(f => Get(o, f))))));
+                    "HSourceInterID", "HSourceEntryID", "HSourceBillNo", "HSourceBillType" }.Select(f => TestDb.Field(o, f))))));
         }
     }
 }

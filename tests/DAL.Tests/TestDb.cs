@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Pub_Class;
 using SQLHelper;
 using Xunit;
@@ -34,6 +35,20 @@ namespace DAL.Tests
         public static void K3(string sSql)
         {
             new ClsCNK3().RunProc(sSql);
+        }
+
+        /// <summary>
+        /// A public field of a bill class or model, for tests that run one path over several classes.
+        /// </summary>
+        public static object Field(object o, string sName)
+        {
+            return o.GetType().GetField(sName).GetValue(o);
+        }
+
+        public static void SetField(object o, string sName, object oValue)
+        {
+            FieldInfo oField = o.GetType().GetField(sName);
+            oField.SetValue(o, Convert.ChangeType(oValue, oField.FieldType));
         }
     }
 }
