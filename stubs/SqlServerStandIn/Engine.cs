@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
@@ -86,13 +85,7 @@ namespace SqlServerStandIn
                 }
                 if (Regex.IsMatch(sPart, @"^\s*declare\s", Opt))
                 {
-                    int iStart = 0;
-                    foreach (int i in TopLevelStarts(sPart, @"\G\s(set\s+@|exec\s|execute\s|select\s)"))
-                    {
-                        oList.Add(sPart.Substring(iStart, i - iStart));
-                        iStart = i;
-                    }
-                    oList.Add(sPart.Substring(iStart));
+                    oList.AddRange(Cut(sPart, TopLevelStarts(sPart, @"\G\s(set\s+@|exec\s|execute\s|select\s)"), 0));
                 }
                 else
                 {
@@ -131,35 +124,20 @@ namespace SqlServerStandIn
 
         private static List<string> SplitTopLevel(string sText, char cSeparator)
         {
+            return Cut(sText, TopLevelStarts(sText, @"\G" + Regex.Escape(cSeparator.ToString())), 1);
+        }
+
+        /// <summary>Cuts the text at the positions, leaving out iSkip characters at each.</summary>
+        private static List<string> Cut(string sText, IEnumerable<int> oPositions, int iSkip)
+        {
             List<string> oList = new List<string>();
-            StringBuilder oPart = new StringBuilder();
-            int iDepth = 0;
-            bool bQuote = false;
-            foreach (char c in sText)
+            int iStart = 0;
+            foreach (int i in oPositions)
             {
-                if (c == '\'')
-                {
-                    bQuote = !bQuote;
-                }
-                else if (!bQuote && c == '(')
-                {
-                    iDepth++;
-                }
-                else if (!bQuote && c == ')')
-                {
-                    iDepth--;
-                }
-                if (!bQuote && iDepth == 0 && c == cSeparator)
-                {
-                    oList.Add(oPart.ToString());
-                    oPart.Clear();
-                }
-                else
-                {
-                    oPart.Append(c);
-                }
+                oList.Add(sText.Substring(iStart, i - iStart));
+                iStart = i + iSkip;
             }
-            oList.Add(oPart.ToString());
+            oList.Add(sText.Substring(iStart));
             return oList;
         }
 
