@@ -12,7 +12,6 @@ namespace DAL
     public class ClsA3_WareHouse_Ctl : ClsGy_Base_Ctl
     {
         #region "====变量====="
-        private ClsCN oCn = new ClsCN();
         public ClsA3_WareHouse_Model oModel;
 
         #endregion

@@ -10,7 +10,6 @@ namespace DAL
     /// </summary>
     public class ClsK3_Source_Ctl : DBUtility.ClsGy_Base_Ctl
     {
-        private ClsCN oCn = new ClsCN();
         private ClsCNK3 oK3Cn = new ClsCNK3();
 
         public ClsK3_Source_Model oModel;

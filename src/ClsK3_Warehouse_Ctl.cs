@@ -14,7 +14,6 @@ namespace DAL
     public class ClsK3_Warehouse_Ctl : ClsGy_Base_Ctl
     {
         #region "====变量====="
-        private ClsCN oCn = new ClsCN();
         /// <summary>
         /// A separate connection to the accounting database, with its own transaction.
         /// </summary>
@@ -57,8 +56,7 @@ namespace DAL
         {
             try
             {
-                // The transaction is opened on oCn, while the delete goes through the base class,
-                // so it runs on whatever connection the base uses.
+                // The delete goes through the base class on the same oCn, inside this transaction.
                 oCn.BeginTran();
                 //删除原有
                 base.DeleteByID(oModel.HItemID);

@@ -4,11 +4,12 @@ namespace DBUtility
 {
     /// <summary>
     /// Base of the basic-data maintenance classes: the table written to, the jobs a class
-    /// overrides, and the deletes by ID or number on the base's own connection.
+    /// overrides, and the deletes by ID or number. The connection is shared with the subclasses,
+    /// so a delete called inside a subclass's transaction joins it.
     /// </summary>
     public class ClsGy_Base_Ctl
     {
-        private ClsCN oCn = new ClsCN();
+        protected ClsCN oCn = new ClsCN();
 
         public string MvarItemKey = "";
         public string MvarReportTitle = "";

@@ -36,6 +36,20 @@ namespace DAL.Tests
         }
 
         [Fact]
+        public void A3WareHouseAddNewWhoseInsertFailsKeepsTheRowItWouldReplace()
+        {
+            TestDb.Local("insert into A3_WareHouse_Extend values (51,'A-1','OLD')");
+            TestDb.Local("insert into A3_WareHouse_Extend values (52,'A-2','KEEP')");
+            ClsA3_WareHouse_Ctl oCtl = new ClsA3_WareHouse_Ctl();
+            oCtl.oModel.HItemID = 52;
+            oCtl.oModel.HNumber = "A-1";
+
+            Assert.ThrowsAny<System.Exception>(() => oCtl.AddNew());
+
+            Assert.Equal(new[] { "51|A-1|OLD", "52|A-2|KEEP" }, Rows(new ClsCN(), "select * from A3_WareHouse_Extend order by HItemID"));
+        }
+
+        [Fact]
         public void SecNetAddNewAndModifyByIDKeepTheParentANonLeafAndRenameTheChildren()
         {
             TestDb.Local("insert into Gy_SecNet (HNumber,HName,HParentID,HLevel,HEndFlag,HStopflag) values ('01','North',0,1,1,0)");
