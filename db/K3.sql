@@ -41,51 +41,61 @@ go
 
 -- == K3 stock bills ==
 -- Handheld postings: the lines of the bill posted under @FInterID are built from its warehouse lines in
--- the product's own database, one K3 line per warehouse line, in place of the lines it had.
+-- the product's own database, one K3 line per warehouse line, in place of the lines it had. What the
+-- warehouse line does not hold (unit, auxiliary property, batch, unit coefficient; for a transfer also
+-- the out-warehouse, its location and the price) comes from the K3 source line it names; a warehouse
+-- line whose source line is not found gets 0 / '' there.
 create procedure h_p_Kf_STJGInBillSub_Insert_K3 @FInterID int, @FBillNo varchar(50) as
 delete from ICSTJGBillEntry where FInterID=@FInterID;
 insert into ICSTJGBillEntry (FInterID, FEntryID, FBrNo, FMapNumber, FMapName, FItemID, FAuxPropID, FUnitID, FBatchNo,
   FSecCoefficient, Fauxqty, FQty, FSecQty, FKFPeriod, FDCStockID, FDCSPID, FNote, FSourceBillNo, FSourceTranType, FSourceInterID,
   FSourceEntryID)
-select @FInterID, HEntryID, '0', '', '', HMaterID, 0, 0, '', 0, HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType,
-  HSourceInterID, HSourceEntryID
-from Local.dbo.Kf_ICSTJGBillSub_WMS where HInterID=@FInterID and HBillType='92'
+select @FInterID, HEntryID, '0', '', '', HMaterID, isnull(s.FAuxPropID,0), isnull(s.FUnitID,0), isnull(s.FBatchNo,''),
+  isnull(s.FSecCoefficient,0), HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType, HSourceInterID, HSourceEntryID
+from Local.dbo.Kf_ICSTJGBillSub_WMS w left join ICSTJGBillEntry s on s.FInterID=w.HSourceInterID and s.FEntryID=w.HSourceEntryID
+where HInterID=@FInterID and HBillType='92'
 go
 create procedure h_p_Kf_STJGOutBillSub_Insert_K3 @FInterID int, @FBillNo varchar(50) as
 delete from ICSTJGBillEntry where FInterID=@FInterID;
 insert into ICSTJGBillEntry (FInterID, FEntryID, FBrNo, FMapNumber, FMapName, FItemID, FAuxPropID, FUnitID, FBatchNo,
   FSecCoefficient, Fauxqty, FQty, FSecQty, FKFPeriod, FSCStockID, FAuxQtyMust, FOperSN, FOperID, FICMOBillNo, FICMOInterID,
   FDCSPID, FNote, FSourceBillNo, FSourceTranType, FSourceInterID, FSourceEntryID)
-select @FInterID, HEntryID, '0', '', '', HMaterID, 0, 0, '', 0, HQty, HQty, 0, 0, HWhID, HQty, 0, HProcID, '', 0,
-  0, '', HSourceBillNo, HSourceBillType, HSourceInterID, HSourceEntryID
-from Local.dbo.Kf_ICSTJGBillSub_WMS where HInterID=@FInterID and HBillType='137'
+select @FInterID, HEntryID, '0', '', '', HMaterID, isnull(s.FAuxPropID,0), isnull(s.FUnitID,0), isnull(s.FBatchNo,''),
+  isnull(s.FSecCoefficient,0), HQty, HQty, 0, 0, HWhID, HQty, 0, HProcID, '', 0, 0, '', HSourceBillNo, HSourceBillType,
+  HSourceInterID, HSourceEntryID
+from Local.dbo.Kf_ICSTJGBillSub_WMS w left join ICSTJGBillEntry s on s.FInterID=w.HSourceInterID and s.FEntryID=w.HSourceEntryID
+where HInterID=@FInterID and HBillType='137'
 go
 create procedure h_p_Kf_VirtualStockInBillSub_Insert_K3 @FInterID int, @FBillNo varchar(50) as
 delete from ZPStockBillEntry where FInterID=@FInterID;
 insert into ZPStockBillEntry (FInterID, FEntryID, FBrNo, FMapNumber, FMapName, FItemID, FAuxPropID, FUnitID, FBatchNo,
   FSecCoefficient, Fauxqty, FQty, FSecQty, FKFPeriod, FDCStockID, FDCSPID, FNote, FSourceBillNo, FSourceTranType, FSourceInterID,
   FSourceEntryID)
-select @FInterID, HEntryID, '0', '', '', HMaterID, 0, 0, '', 0, HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType,
-  HSourceInterID, HSourceEntryID
-from Local.dbo.Kf_ZPStockBillSub_WMS where HInterID=@FInterID and HBillType='6'
+select @FInterID, HEntryID, '0', '', '', HMaterID, isnull(s.FAuxPropID,0), isnull(s.FUnitID,0), isnull(s.FBatchNo,''),
+  isnull(s.FSecCoefficient,0), HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType, HSourceInterID, HSourceEntryID
+from Local.dbo.Kf_ZPStockBillSub_WMS w left join ZPStockBillEntry s on s.FInterID=w.HSourceInterID and s.FEntryID=w.HSourceEntryID
+where HInterID=@FInterID and HBillType='6'
 go
 create procedure h_p_Kf_VirtualStockOutBillSub_Insert_K3 @FInterID int, @FBillNo varchar(50) as
 delete from ZPStockBillEntry where FInterID=@FInterID;
 insert into ZPStockBillEntry (FInterID, FEntryID, FBrNo, FMapNumber, FMapName, FItemID, FAuxPropID, FUnitID, FBatchNo,
   FSecCoefficient, Fauxqty, FQty, FSecQty, FKFPeriod, FDCStockID, FDCSPID, FNote, FSourceBillNo, FSourceTranType, FSourceInterID,
   FSourceEntryID)
-select @FInterID, HEntryID, '0', '', '', HMaterID, 0, 0, '', 0, HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType,
-  HSourceInterID, HSourceEntryID
-from Local.dbo.Kf_ZPStockBillSub_WMS where HInterID=@FInterID and HBillType='26'
+select @FInterID, HEntryID, '0', '', '', HMaterID, isnull(s.FAuxPropID,0), isnull(s.FUnitID,0), isnull(s.FBatchNo,''),
+  isnull(s.FSecCoefficient,0), HQty, HQty, 0, 0, HWhID, 0, '', HSourceBillNo, HSourceBillType, HSourceInterID, HSourceEntryID
+from Local.dbo.Kf_ZPStockBillSub_WMS w left join ZPStockBillEntry s on s.FInterID=w.HSourceInterID and s.FEntryID=w.HSourceEntryID
+where HInterID=@FInterID and HBillType='26'
 go
 create procedure h_p_Kf_VirtualStockMoveBillSub_Insert_K3 @FInterID int, @FBillNo varchar(50) as
 delete from POStockBillEntry where FInterID=@FInterID;
 insert into POStockBillEntry (FInterID, FEntryID, FBrNo, FItemID, FAuxPropID, FUnitID, FBatchNo, FSecCoefficient, Fauxqty, FQty,
   FSecQty, Fauxprice, Famount, FKFPeriod, FDCStockID, FDCSPID, FSCStockID, FSCSPID, FNote, FSourceBillNo, FSourceTranType,
   FSourceInterID, FSourceEntryID)
-select @FInterID, HEntryID, '0', HMaterID, 0, 0, '', 0, HQty, HQty, 0, 0, 0, 0, HWhID, 0, 0, 0, '', HSourceBillNo, HSourceBillType,
-  HSourceInterID, HSourceEntryID
-from Local.dbo.Kf_POStockBillSub_WMS where HInterID=@FInterID and HBillType='74'
+select @FInterID, HEntryID, '0', HMaterID, isnull(s.FAuxPropID,0), isnull(s.FUnitID,0), isnull(s.FBatchNo,''),
+  isnull(s.FSecCoefficient,0), HQty, HQty, 0, isnull(s.Fauxprice,0), isnull(s.Fauxprice,0)*HQty, 0, HWhID, 0,
+  isnull(s.FSCStockID,0), isnull(s.FSCSPID,0), '', HSourceBillNo, HSourceBillType, HSourceInterID, HSourceEntryID
+from Local.dbo.Kf_POStockBillSub_WMS w left join POStockBillEntry s on s.FInterID=w.HSourceInterID and s.FEntryID=w.HSourceEntryID
+where HInterID=@FInterID and HBillType='74'
 go
 -- Relation data of a handheld posting: the source bills its lines were taken from are fully related
 -- (FStatus 3); a back posting releases them again (FStatus 1).

@@ -203,10 +203,15 @@ namespace DAL.Tests
             Assert.Equal("单据未找到！", s);
         }
 
-        /// <summary>Bill 100's warehouse lines (taken from source bill 50) and a stale K3 line of bill 100.</summary>
+        /// <summary>Bill 100's warehouse lines (taken from source bill 50, whose second line is gone) and a stale K3 line of bill 100.</summary>
         private static void WarehouseLinesOfBill100(Bill b, int iSecondEntry)
         {
             TestDb.K3("insert into " + b.Head + " (FInterID, FBillNo, FTranType, FStatus) values (50,'S50'," + b.Type + ",2)");
+            TestDb.K3("insert into " + b.Entry + " (FInterID, FEntryID, FItemID, FUnitID, FBatchNo) values (50,1,11,21,'L1')");
+            if (b.Type == "74")
+            {
+                TestDb.K3("update POStockBillEntry set FSCStockID=5, Fauxprice=2.5 where FInterID=50");
+            }
             TestDb.K3("insert into " + b.Entry + " (FInterID, FEntryID, FItemID, FQty) values (100,9,99,1)");
             TestDb.Local("insert into " + b.Wms + " (HInterID, HEntryID, HBillType, HMaterID, HWhID, HQty, HSourceInterID, HSourceEntryID, HSourceBillType, HSourceBillNo)"
                 + " values (100,1,'" + b.Type + "',11,3,4,50,1,'" + b.Type + "','S50')");
@@ -230,6 +235,12 @@ namespace DAL.Tests
             Assert.Equal("100,P100," + b.Type + ",8", K3("select FInterID, FBillNo, FTranType, FBillerID from " + b.Head + " where FInterID=100"));
             Assert.Equal("1,11,4,50,1,S50," + b.Type + ";2,12,5,50,2,S50," + b.Type,
                 K3("select FEntryID, FItemID, FQty, FSourceInterID, FSourceEntryID, FSourceBillNo, FSourceTranType from " + b.Entry + " where FInterID=100 order by FEntryID"));
+            // What the warehouse line does not hold comes from its source line; with none found it stays 0 / ''.
+            Assert.Equal("1,21,L1;2,0,", K3("select FEntryID, FUnitID, FBatchNo from " + b.Entry + " where FInterID=100 order by FEntryID"));
+            if (b.Type == "74")
+            {
+                Assert.Equal("1,5,10;2,0,0", K3("select FEntryID, FSCStockID, Famount from POStockBillEntry where FInterID=100 order by FEntryID"));
+            }
             Assert.Equal(b.ChecksOnPda ? "3,1,8" : "2,0,", K3("select s.FStatus, b.FStatus, b.FCheckerID from " + b.Head + " s, " + b.Head + " b where s.FInterID=50 and b.FInterID=100"));
 
             Assert.True(b.Call("AddBill_PDA_Back", out s), s);
