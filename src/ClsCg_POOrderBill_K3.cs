@@ -186,7 +186,7 @@ namespace DAL
                     oK3Cn.RunProc(strSql);
 
                     //更新请购单
-                    oK3Cn.RunProc("update porequestentry set fcommitqty=Fqty,fauxcommitqty=Fauxqty,FMRPClosed=1 where FMRPClosed<>1 and Fitemid=" + oclssub.HMaterID);
+                    oK3Cn.RunProc("update porequestentry set fcommitqty=Fqty,fauxcommitqty=Fauxqty,FMRPClosed=1 where FMRPClosed<>1 and Fitemid=" + oclssub.HMaterID + " and FInterID=" + oclssub.HSourceInterID + " and FEntryID=" + oclssub.HSourceEntryID);
                 }
                 // Runs after all lines exist, still inside the transaction, so its changes roll
                 // back with the inserts.
@@ -250,8 +250,7 @@ namespace DAL
                 // string and Convert.ToDateTime throws into the catch.
                 omodel.HDate = System.Convert.ToDateTime(BillData.Tables[0].Rows[0]["Fdate"].ToString().Trim());
                 omodel.HExplanation = BillData.Tables[0].Rows[0]["FExplanation"].ToString().Trim();
-                // Reads FCustID although inserts write the supplier into FSupplyID.
-                omodel.HCusID = ClsPub.isLong(BillData.Tables[0].Rows[0]["FCustID"]);
+                omodel.HCusID = ClsPub.isLong(BillData.Tables[0].Rows[0]["FSupplyID"]);
                 omodel.HCurID = ClsPub.isLong(BillData.Tables[0].Rows[0]["FCurrencyID"]);
                 omodel.HDeptID = ClsPub.isLong(BillData.Tables[0].Rows[0]["FDeptID"]);
                 omodel.HEmpID = ClsPub.isLong(BillData.Tables[0].Rows[0]["FEmpID"]);
@@ -280,9 +279,7 @@ namespace DAL
                     oSub.HPrice = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["Fauxprice"].ToString());
                     oSub.HTaxPrice = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["FAuxTaxPrice"].ToString());
                     oSub.HMoney = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["Famount"].ToString());
-                    // HTaxRate is read from FCess, while inserts write it to FTaxRate and a
-                    // constant 17 to FCess, so a saved and reloaded line returns 17.
-                    oSub.HTaxRate = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["FCess"].ToString());
+                    oSub.HTaxRate = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["FTaxRate"].ToString());
                     oSub.HTaxMoney = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["FTaxAmount"].ToString());
                     oSub.HlineTotal = ClsPub.isDoule(dsMoDetail.Tables[0].Rows[i]["FAllAmount"].ToString());
                     oSub.HDate = System.Convert.ToDateTime(dsMoDetail.Tables[0].Rows[i]["FDate"].ToString().Trim());

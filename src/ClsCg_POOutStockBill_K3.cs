@@ -170,9 +170,7 @@ namespace DAL
                     _ClsCg_POOutStockBillSub_K3.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FItemID"].ToString());
                     _ClsCg_POOutStockBillSub_K3.HPropertyID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FAuxPropID"].ToString()); ;
                     _ClsCg_POOutStockBillSub_K3.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FUnitID"].ToString());
-                    // A NULL FKFDate on any line makes Convert.ToDateTime throw and aborts the
-                    // whole load.
-                    _ClsCg_POOutStockBillSub_K3.HDate = Convert.ToDateTime(odsS.Tables[0].Rows[r]["FKFDate"].ToString().Trim());
+                    _ClsCg_POOutStockBillSub_K3.HDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["FKFDate"]);
                     _ClsCg_POOutStockBillSub_K3.HSecUnitRate = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FSecCoefficient"].ToString());
                     _ClsCg_POOutStockBillSub_K3.HQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FQty"].ToString());
                     _ClsCg_POOutStockBillSub_K3.HPrice = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Fauxprice"].ToString());

@@ -42,7 +42,7 @@ create table POOrder (FInterID int primary key, FBillNo varchar(50), FBrNo varch
   FMultiCheckDate6 datetime, FSelTranType int, FBrID int, FExplanation varchar(255), FSettleID int, FSettleDate datetime,
   FAreaPS int, FPOOrdBillNo varchar(50), FManageType int, FSysStatus int, FValidaterName varchar(80), FConsignee int,
   FVersionNo varchar(20), FChangeDate datetime, FChangeUser int, FChangeCauses varchar(255), FChangeMark varchar(255),
-  FPrintCount int, FCustID int, FFetchAdd varchar(255))
+  FPrintCount int, FFetchAdd varchar(255))
 go
 create table POOrderEntry (FInterID int, FEntryID int, FBrNo varchar(10), FMapNumber varchar(80), FMapName varchar(255),
   FItemID int, FAuxPropID int, FQty decimal(18,4), FUnitID int, Fauxqty decimal(18,4), FSecCoefficient decimal(18,4),

@@ -85,11 +85,11 @@ namespace DAL.Tests
             Assert.Equal(new[] { "PO-1", "PO-2" }, dt.Rows.Cast<DataRow>().Select(r => r["FBillNo"].ToString()));
             Assert.Equal(new object[] { 71, 3, 2, "自动导入", new DateTime(2026, 12, 13) }, dt.Rows[0].ItemArray.Skip(1));
             Assert.Equal(3, K3Rows("select FEntryID from POOrderEntry").Rows.Count);
-            // The source line gets the ordered quantity, the material's other open line is closed
-            // as committed in full, another material's line stays open.
+            // The source line is closed with the ordered quantity; the material's other requisition
+            // and another material's line stay open.
             DataTable dtReq = K3Rows("select FCommitQty, FMRPClosed from POrequestEntry order by FInterID");
             Assert.Equal(new object[] { 4m, 1 }, dtReq.Rows[0].ItemArray);
-            Assert.Equal(new object[] { 5m, 1 }, dtReq.Rows[1].ItemArray);
+            Assert.Equal(new object[] { 0m, 0 }, dtReq.Rows[1].ItemArray);
             Assert.Equal(new object[] { 0m, 0 }, dtReq.Rows[2].ItemArray);
         }
 
@@ -141,9 +141,9 @@ namespace DAL.Tests
         [Fact]
         public void OrderShowBillLoadsHeaderAndLines()
         {
-            TestDb.K3("insert into POOrder (FInterID, FBillNo, FTranType, Fdate, FCustID, FExchangeRate, FFetchAdd, FBillerID) values (5,'PO-5',71,'2026-12-13',3,6.5,'Dock 2',16394)");
-            TestDb.K3("insert into POOrderEntry (FInterID, FEntryID, FItemID, Fauxqty, FCess, Fdate, FSourceTranType) values (5,1,7,4,17,'2026-12-20',70)");
-            TestDb.K3("insert into POOrderEntry (FInterID, FEntryID, FItemID, Fauxqty, FCess, Fdate, FSourceTranType) values (5,2,8,3,17,'2026-12-21',70)");
+            TestDb.K3("insert into POOrder (FInterID, FBillNo, FTranType, Fdate, FSupplyID, FExchangeRate, FFetchAdd, FBillerID) values (5,'PO-5',71,'2026-12-13',3,6.5,'Dock 2',16394)");
+            TestDb.K3("insert into POOrderEntry (FInterID, FEntryID, FItemID, Fauxqty, FTaxRate, FCess, Fdate, FSourceTranType) values (5,1,7,4,13,17,'2026-12-20',70)");
+            TestDb.K3("insert into POOrderEntry (FInterID, FEntryID, FItemID, Fauxqty, FTaxRate, FCess, Fdate, FSourceTranType) values (5,2,8,3,13,17,'2026-12-21',70)");
             ClsCg_POOrderBill_K3 oBill = new ClsCg_POOrderBill_K3();
             string s = "";
 
@@ -157,7 +157,7 @@ namespace DAL.Tests
             Assert.Equal("16394", oBill.omodel.HMaker);
             Assert.Equal(new long[] { 7, 8 }, oBill.DetailColl.Select(o => o.HMaterID));
             Assert.Equal(new DateTime(2026, 12, 21), oBill.DetailColl[1].HDate);
-            Assert.Equal(17, oBill.DetailColl[0].HTaxRate);
+            Assert.Equal(13, oBill.DetailColl[0].HTaxRate);
             Assert.Equal("70", oBill.DetailColl[0].HSourceBillType);
             Assert.False(oBill.ShowBill(6, ref s));
             Assert.Equal("单据未找到！", s);
@@ -341,10 +341,11 @@ namespace DAL.Tests
 
         #region Bills that K3 writes
 
-        // Class, header and line tables, FTranType, and the line date that the load needs.
+        // Class, header and line tables, FTranType, and the line date that the load needs (a return
+        // notice's lines load without their manufacture date).
         public static IEnumerable<object[]> K3Written()
         {
-            yield return new object[] { typeof(ClsCg_POOutStockBill_K3), "POInStock", "POInStockEntry", 73, "FKFDate" };
+            yield return new object[] { typeof(ClsCg_POOutStockBill_K3), "POInStock", "POInStockEntry", 73, "" };
             yield return new object[] { typeof(ClsCg_ProInvoiceBill_K3), "ICPurchase", "ICPurchaseEntry", 76, "" };
             yield return new object[] { typeof(ClsCg_ProInvoiceSpecBill_K3), "ICPurchase", "ICPurchaseEntry", 75, "" };
             yield return new object[] { typeof(ClsXs_SeOutStockBill_K3), "SEOutStock", "SEOutStockEntry", 83, "FFetchDate" };
