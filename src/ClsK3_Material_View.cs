@@ -15,8 +15,8 @@ namespace DAL
     {
         #region "====变量====="
         /// <summary>
-        /// Replaced by a fresh model on each GetInfo, so callers holding the old reference keep the
-        /// previous values.
+        /// Replaced by a fresh model on each GetInfo and each pick, so callers holding the old
+        /// reference keep the previous values.
         /// </summary>
         public ClsK3_Material_Model omodel = new ClsK3_Material_Model();
         /// <summary>
@@ -220,8 +220,12 @@ namespace DAL
                     // A confirmed dialog with no current row also counts as no selection.
                     if (l_HlpInfoFrm.grdShow.CurrentRow == null)
                     {
+                        l_HlpInfoFrm.Dispose();
                         return false;
                     }
+                    // The pick replaces the model, as GetInfo does, so nothing of a material
+                    // loaded before stays in it.
+                    omodel = new ClsK3_Material_Model();
                     // Cell positions follow the column order of the dialog grid: 0 ID, 1 code, 2
                     // name, 3 model, 4 unit code, 5 unit name, 6 unit ID.
                     omodel.HItemID = ClsPub.isLong(l_HlpInfoFrm.grdShow.Rows[l_HlpInfoFrm.grdShow.CurrentRow.Index].Cells[0].Value);
@@ -238,9 +242,9 @@ namespace DAL
                 }
                 else
                 {
+                    l_HlpInfoFrm.Dispose();
                     return false;
                 }
-                // Reached only on success; the early returns skip this Dispose call.
                 l_HlpInfoFrm.Dispose();
                 l_HlpInfoFrm = null;
                 return true;
@@ -272,6 +276,7 @@ namespace DAL
                     // order, so omodelList may not be sorted by code.
                     if (l_HlpInfoFrm.grdShow.SelectedRows == null)
                     {
+                        l_HlpInfoFrm.Dispose();
                         return false;
                     }
                     omodelList.Clear();
@@ -297,6 +302,7 @@ namespace DAL
                 }
                 else
                 {
+                    l_HlpInfoFrm.Dispose();
                     return false;
                 }
                 l_HlpInfoFrm.Dispose();

@@ -134,10 +134,10 @@ namespace DAL
                 DataSet oDs;
                 ClsSqlHelper sqlh = new ClsSqlHelper();
                 oDs = sqlh.RunProcReturn(sSql, MvarItemKey);
-                // No rows means the dialog is never shown. oView is not disposed on this path, nor
-                // on the cancel path.
+                // No rows means the dialog is never shown.
                 if (oDs == null || oDs.Tables[0].Rows.Count == 0)
                 {
+                    oView.Dispose();
                     return false;
                 }
                 // The grid is bound to the DefaultView, so the DataTable stays alive after the
@@ -166,6 +166,7 @@ namespace DAL
                 }
                 else
                 {
+                    oView.Dispose();
                     return false;
                 }
                 oView.Dispose();

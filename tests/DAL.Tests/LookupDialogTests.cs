@@ -108,10 +108,11 @@ namespace DAL.Tests
         [Fact]
         public void K3MaterialPickerNarrowsByTheFindTextAndFillsTheUnit()
         {
-            TestDb.Local("insert into K3_Material (HItemID,HNumber,HName,HModel,HUnitNumber,HUnitName,HUnitID) values (15,'1.01','Cap','30mm','PCS','Piece',2)");
+            TestDb.Local("insert into K3_Material (HItemID,HNumber,HName,HModel,HUnitNumber,HUnitName,HUnitID,HRemark,HQtyDecimal) values (15,'1.01','Cap','30mm','PCS','Piece',2,'fragile',3)");
             TestDb.Local("insert into K3_Material (HItemID,HNumber,HName,HModel,HUnitNumber,HUnitName,HUnitID) values (16,'1.02','Bottle','1L','PCS','Piece',2)");
             TestDb.Local("insert into K3_Material (HItemID,HNumber,HName,HModel,HUnitNumber,HUnitName,HUnitID) values (17,'1.03','Bottle cap','28mm','BOX','Box',3)");
             ClsK3_Material_View oView = new ClsK3_Material_View();
+            Assert.True(oView.GetInfoByID(15));
             oView.WherePart = "cap";
 
             Answer(true, 1);
@@ -125,6 +126,9 @@ namespace DAL.Tests
             Assert.Equal("BOX", oView.omodel.HUnitNumber);
             Assert.Equal("Box", oView.omodel.HUnitName);
             Assert.Equal(3, oView.omodel.HUnitID);
+            // Nothing of the material looked up before stays in the model.
+            Assert.Null(oView.omodel.HRemark);
+            Assert.Equal(0, oView.omodel.HQtyDecimal);
         }
 
         [Fact]
