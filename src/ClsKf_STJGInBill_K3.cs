@@ -80,9 +80,9 @@ namespace DAL
                 {
                     omodel1.HInterID = omodel.HInterID;
 					// Fauxqty and FQty both receive HQty, so the two quantity columns always match
-					// on saved lines; the source-bill columns are written as empty or zero, so a
-					// bill saved here never carries a source link.
-					oCnK3.RunProc("INSERT INTO ICSTJGBillEntry (FInterID,FEntryID,FBrNo,FMapNumber,FMapName,FItemID,FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,FKFDate,FKFPeriod,FPeriodDate,FDCStockID,FDCSPID,Fnote,FSourceBillNo,FSourceTranType,FSourceInterId,FSourceEntryID)VALUES (" + omodel.HInterID.ToString() + "," + omodel1.HEntryID.ToString() + ",0,'','',"+omodel1.HMaterID.ToString()+","+omodel1.HPropertyID.ToString()+","+omodel1.HUnitID.ToString()+",'"+SqlText(omodel1.HBatchNo)+"',"+omodel1.HSecUnitRate.ToString()+","+omodel1.HQty.ToString()+","+omodel1.HQty.ToString()+","+omodel1.HSecQty.ToString()+",'"+omodel1.HKFDate.ToShortDateString()+"',"+omodel1.HKFPeriod.ToString()+",'"+omodel1.HPeriodDate.ToShortDateString()+"',"+omodel1.HWHID.ToString()+","+omodel1.HSPID.ToString()+",'"+SqlText(omodel1.HRemark)+"','',0,0,0)");
+					// on saved lines; the source-bill columns are written again from the lines, so
+					// a bill keeps the source links that ShowBill loaded.
+					oCnK3.RunProc("INSERT INTO ICSTJGBillEntry (FInterID,FEntryID,FBrNo,FMapNumber,FMapName,FItemID,FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,FKFDate,FKFPeriod,FPeriodDate,FDCStockID,FDCSPID,Fnote,FSourceBillNo,FSourceTranType,FSourceInterId,FSourceEntryID)VALUES (" + omodel.HInterID.ToString() + "," + omodel1.HEntryID.ToString() + ",0,'','',"+omodel1.HMaterID.ToString()+","+omodel1.HPropertyID.ToString()+","+omodel1.HUnitID.ToString()+",'"+SqlText(omodel1.HBatchNo)+"',"+omodel1.HSecUnitRate.ToString()+","+omodel1.HQty.ToString()+","+omodel1.HQty.ToString()+","+omodel1.HSecQty.ToString()+",'"+omodel1.HKFDate.ToShortDateString()+"',"+omodel1.HKFPeriod.ToString()+",'"+omodel1.HPeriodDate.ToShortDateString()+"',"+omodel1.HWHID.ToString()+","+omodel1.HSPID.ToString()+",'"+SqlText(omodel1.HRemark)+ "','" + SqlText(omodel1.HSourceBillNo) + "','" + SqlText(omodel1.HSourceBillType) + "'," + omodel1.HSourceInterID.ToString() + "," + omodel1.HSourceEntryID.ToString() + ")");
                 }
 
 				// This runs after all rows are written so the procedure sees the complete bill;
@@ -192,8 +192,8 @@ namespace DAL
 				omodel.HRedBlueFlag = ClsPub.isLong(rsMain.Tables[0].Rows[0]["FROB"]);
 				omodel.HCheckDate = rsMain.Tables[0].Rows[0]["FCheckDate"].ToString();
 				
-				// FBillerID is resolved to a user name; when no user row matches, HMaker keeps
-				// whatever value it held before this call.
+				// FBillerID is resolved to a user name; when no user row matches, HMaker is empty.
+				omodel.HMaker = "";
 				DataSet rsUser = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(rsMain.Tables[0].Rows[0]["FBillerID"]), "t_User");
 				if (rsUser.Tables[0].Rows.Count > 0)
 				{
@@ -204,10 +204,11 @@ namespace DAL
                 omodel.HCheckDate = rsMain.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
 
 
-                // A zero checker ID marks an unchecked bill and clears HChecker; a nonzero ID
-                // whose user row is missing leaves HChecker unchanged.
+                // A zero checker ID marks an unchecked bill and clears HChecker; so does a nonzero
+                // ID whose user row is missing.
                 if (ClsPub.isLong(rsMain.Tables[0].Rows[0]["FCheckerID"]) != 0)
                 {
+                    omodel.HChecker = "";
                     rsUser = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(rsMain.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                     if (rsUser.Tables[0].Rows.Count > 0)
                     {
@@ -314,9 +315,8 @@ namespace DAL
             try
             {
                 oCnK3.BeginTran();
-                // Only the header row is deleted here; the entry rows in ICSTJGBillEntry are left
-                // as they are.
                 oCnK3.RunProc("Delete From  ICSTJGBill where FInterID=" + lngBillKey.ToString());
+                oCnK3.RunProcReturn("Delete From ICSTJGBillEntry where FInterID=@p0", "ICSTJGBillEntry", lngBillKey);
                
                 
 

@@ -89,7 +89,7 @@ namespace DAL
                         "VALUES (" + omodel.HInterID.ToString() + "," + oItem.HEntryID.ToString() + ",0,'','',"
                         + oItem.HMaterID.ToString() + "," + oItem.HPropertyID.ToString() + "," + oItem.HUnitID.ToString() + ",'" + SqlText(oItem.HBatchNo) + "'," + oItem.HSecUnitRate.ToString() + ","
                         + oItem.HAuxQtyMust.ToString() + "," + oItem.HQty.ToString() + "," + oItem.HQty.ToString() + "," + oItem.HSecQty.ToString() + ",'" + oItem.HKFDate.ToShortDateString() + "'," + oItem.HKFPeriod.ToString() + ",'"
-                        + oItem.HPeriodDate.ToShortDateString() + "'," + oItem.HWHID.ToString() + "," + oItem.HSPID.ToString() + "," + oItem.HProcSN.ToString() + "," + oItem.HProcID.ToString() + ",'" + SqlText(oItem.HRemark) + "','" + SqlText(oItem.HICMOBillNo) + "'," + oItem.HICMOInterID.ToString() + ",'',0,0,0)");
+                        + oItem.HPeriodDate.ToShortDateString() + "'," + oItem.HWHID.ToString() + "," + oItem.HSPID.ToString() + "," + oItem.HProcSN.ToString() + "," + oItem.HProcID.ToString() + ",'" + SqlText(oItem.HRemark) + "','" + SqlText(oItem.HICMOBillNo) + "'," + oItem.HICMOInterID.ToString() + ",'" + SqlText(oItem.HSourceBillNo) + "','" + SqlText(oItem.HSourceBillType) + "'," + oItem.HSourceInterID.ToString() + "," + oItem.HSourceEntryID.ToString() + ")");
 
                 }
 
@@ -196,8 +196,8 @@ namespace DAL
                 omodel.HCheckDate = Ds.Tables[0].Rows[0]["FCheckDate"].ToString();
 
                 DataSet oDs = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + Pub_Class.ClsPub.isLong(Ds.Tables[0].Rows[0]["FBillerID"]), "t_User");
-                // When the biller id matches no user, HMaker keeps whatever value it held before
-                // this load.
+                // When the biller id matches no user, HMaker is empty.
+                omodel.HMaker = "";
                 if (oDs.Tables[0].Rows.Count != 0)
                 {
                     omodel.HMaker = oDs.Tables[0].Rows[0][0].ToString();
@@ -206,9 +206,10 @@ namespace DAL
                 omodel.HCheckDate = Ds.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
 
                 // A checker id of zero means the slip has not been checked, so HChecker is cleared
-                // instead of left from an earlier load.
+                // instead of left from an earlier load; so is an id that matches no user.
                 if (Pub_Class.ClsPub.isLong(Ds.Tables[0].Rows[0]["FCheckerID"]) != 0)
                 {
+                    omodel.HChecker = "";
                     oDs = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + Pub_Class.ClsPub.isLong(Ds.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                     if (oDs.Tables[0].Rows.Count != 0)
                     {
@@ -316,9 +317,8 @@ namespace DAL
             {
                 oCnK3.BeginTran();
 
-                // Only the header row is deleted here; entry rows in ICSTJGBillEntry are not
-                // touched by this statement.
                 oCnK3.RunProc("Delete From  ICSTJGBill where FInterID=" + lngBillKey.ToString());
+                oCnK3.RunProcReturn("Delete From ICSTJGBillEntry where FInterID=@p0", "ICSTJGBillEntry", lngBillKey);
                 
                 sReturn = "删除单据成功！";
                 oCnK3.Commit();

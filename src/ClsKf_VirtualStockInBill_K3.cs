@@ -109,9 +109,9 @@ namespace DAL
                 {
                     //插入表身
                     omodelSub.HInterID = omodel.HInterID;
-                    // Fauxqty and FQty both get HQty, and source fields are written as empty or 0,
-                    // so lines saved here carry no source-bill link.
-                    oCnK3.RunProc("INSERT INTO ZPStockBillEntry (FInterID,FEntryID,FBrNo,FMapNumber,FMapName,FItemID,FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,FKFDate,FKFPeriod,FPeriodDate,FDCStockID,FDCSPID,Fnote,FSourceBillNo,FSourceTranType,FSourceInterId,FSourceEntryID)VALUES (" + omodel.HInterID.ToString() + "," + omodelSub.HEntryID.ToString() + ",0,'',''," + omodelSub.HMaterID.ToString() + "," + omodelSub.HPropertyID.ToString() + "," + omodelSub.HUnitID.ToString() + ",'" + SqlText(omodelSub.HBatchNo) + "'," + omodelSub.HSecUnitRate.ToString() + "," + omodelSub.HQty.ToString() + "," + omodelSub.HQty.ToString() + "," + omodelSub.HSecQty.ToString() + ",'" + omodelSub.HKFDate.ToShortDateString() + "'," + omodelSub.HKFPeriod.ToString() + ",'" + omodelSub.HPeriodDate.ToShortDateString() + "'," + omodelSub.HWHID.ToString() + "," + omodelSub.HSPID.ToString() + ",'" + SqlText(omodelSub.HRemark) + "','',0,0,0)");
+                    // Fauxqty and FQty both get HQty, and the source fields are written again from
+                    // the lines, so the source-bill links that ShowBill loaded stay.
+                    oCnK3.RunProc("INSERT INTO ZPStockBillEntry (FInterID,FEntryID,FBrNo,FMapNumber,FMapName,FItemID,FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,FKFDate,FKFPeriod,FPeriodDate,FDCStockID,FDCSPID,Fnote,FSourceBillNo,FSourceTranType,FSourceInterId,FSourceEntryID)VALUES (" + omodel.HInterID.ToString() + "," + omodelSub.HEntryID.ToString() + ",0,'',''," + omodelSub.HMaterID.ToString() + "," + omodelSub.HPropertyID.ToString() + "," + omodelSub.HUnitID.ToString() + ",'" + SqlText(omodelSub.HBatchNo) + "'," + omodelSub.HSecUnitRate.ToString() + "," + omodelSub.HQty.ToString() + "," + omodelSub.HQty.ToString() + "," + omodelSub.HSecQty.ToString() + ",'" + omodelSub.HKFDate.ToShortDateString() + "'," + omodelSub.HKFPeriod.ToString() + ",'" + omodelSub.HPeriodDate.ToShortDateString() + "'," + omodelSub.HWHID.ToString() + "," + omodelSub.HSPID.ToString() + ",'" + SqlText(omodelSub.HRemark) + "','" + SqlText(omodelSub.HSourceBillNo) + "','" + SqlText(omodelSub.HSourceBillType) + "'," + omodelSub.HSourceInterID.ToString() + "," + omodelSub.HSourceEntryID.ToString() + ")");
                 }
 
                 //更新单据作用关联字段InterID2,UpStockFlag,UpDataFlag,auditflag,auditorid,transferflag
@@ -239,7 +239,8 @@ namespace DAL
 
                 //制单员FBillerID，根据制单员FBillerID从金蝶表t_User里取得制单员姓名
                 DataSet DsMaker = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(Ds.Tables[0].Rows[0]["FBillerID"]), "t_User");
-                // If no user matches FBillerID, HMaker keeps whatever value it had before.
+                // If no user matches FBillerID, HMaker is empty.
+                omodel.HMaker = "";
                 if (DsMaker.Tables[0].Rows.Count > 0)
                 {
                     //制单员
@@ -251,6 +252,7 @@ namespace DAL
                 //审核员FCheckID，根据审核员FBillerID从金蝶表t_User里取得审核员姓名
                 if (ClsPub.isLong(Ds.Tables[0].Rows[0]["FCheckerID"]) != 0)
                 {
+                    omodel.HChecker = "";
                     DataSet DsChkName = oCnK3.RunProcReturn("select fname from t_User where fuserid=" + ClsPub.isLong(Ds.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                     if (DsChkName.Tables[0].Rows.Count > 0)
                     {
@@ -384,6 +386,7 @@ namespace DAL
 
                 //删除单据
                 oCnK3.RunProc("Delete From  ZPStockBill where FInterID=" + lngBillKey.ToString());
+                oCnK3.RunProcReturn("Delete From ZPStockBillEntry where FInterID=@p0", "ZPStockBillEntry", lngBillKey);
 
                 sReturn = "删除单据成功！";
                 oCnK3.Commit();

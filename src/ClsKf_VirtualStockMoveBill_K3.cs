@@ -107,9 +107,8 @@ namespace DAL
                     // this bill after it is saved.
                     o.HInterID = omodel.HInterID;
 
-                    // Fauxqty and FQty both receive HQty, and the source columns are written as
-                    // empty text or zero. Any source link that ShowBill loaded is therefore lost
-                    // when the bill is saved again.
+                    // Fauxqty and FQty both receive HQty, and the source columns are written again
+                    // from the lines, so the source links that ShowBill loaded stay.
                     oCnK3.RunProc("INSERT INTO POStockBillEntry "
                             + "(FInterID,FEntryID,FBrNo,FItemID,FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,"
                             + "Fauxprice,Famount,FKFDate,FKFPeriod,FPeriodDate,FDCStockID,FDCSPID,FSCStockID,FSCSPID,Fnote,"
@@ -121,7 +120,7 @@ namespace DAL
                             + "," + o.HPrice.ToString() + "," + o.HMoney.ToString() + ",'" + o.HKFDate.ToShortDateString() + "',"
                             + o.HKFPeriod.ToString() + ",'" + o.HPeriodDate.ToShortDateString() + "'"
                             + "," + o.HWHID.ToString() + "," + o.HSPID.ToString() + "," + o.HSCWHID.ToString() + "," + o.HSCSPID.ToString()
-                            + ",'" + SqlStr(o.HRemark) + "',''" + ",0,0,0)");
+                            + ",'" + SqlStr(o.HRemark) + "','" + SqlStr(o.HSourceBillNo) + "','" + SqlStr(o.HSourceBillType) + "'," + o.HSourceInterID.ToString() + "," + o.HSourceEntryID.ToString() + ")");
                 }
 
 
@@ -262,7 +261,8 @@ namespace DAL
 
                 DataSet dsMaker = oCnK3.RunProcReturn("select fname from t_User where fuserid="
                                         + Pub_Class.ClsPub.isLong(ds.Tables[0].Rows[0]["FBillerID"]), "t_User");
-                // If the biller id has no matching user, HMaker keeps its earlier value.
+                // If the biller id has no matching user, HMaker is empty.
+                omodel.HMaker = "";
                 if (dsMaker.Tables[0].Rows.Count != 0)
                 {
                     omodel.HMaker = dsMaker.Tables[0].Rows[0][0].ToString();
@@ -270,10 +270,11 @@ namespace DAL
 
                 omodel.HCheckDate = ds.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
 
-                // A checker id of zero means the bill is unchecked, so HChecker is cleared. A
-                // non-zero id with no matching user leaves the earlier HChecker in place.
+                // A checker id of zero means the bill is unchecked, so HChecker is cleared, as it
+                // is for a non-zero id with no matching user.
                 if (Pub_Class.ClsPub.isLong(ds.Tables[0].Rows[0]["FCheckerID"]) != 0)
                 {
+                    omodel.HChecker = "";
                     DataSet dsCheck = oCnK3.RunProcReturn("select fname from t_User where fuserid="
                                             + Pub_Class.ClsPub.isLong(ds.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                     if (dsCheck.Tables[0].Rows.Count != 0)
@@ -374,11 +375,12 @@ namespace DAL
         {
             try
             {
-                // Only the header row is deleted here. Unlike the other methods, a failure rolls
+                // The header and its lines are deleted. Unlike the other methods, a failure rolls
                 // back and then rethrows instead of returning false.
                 oCnK3.BeginTran();
                 oCnK3.RunProc("Delete From  POStockBill where FInterID="
                             + lngBillKey.ToString());
+                oCnK3.RunProcReturn("Delete From POStockBillEntry where FInterID=@p0", "POStockBillEntry", lngBillKey);
                 sReturn = "删除单据成功！";
                 oCnK3.Commit();
                 return true;

@@ -106,8 +106,7 @@ namespace DAL
                     osubmodel.HInterID = omodel.HInterID;
                     // Fauxqty and FQty both receive HQty, so the two columns hold the same value.
                     // The source columns (FSourceBillNo, FSourceTranType, FSourceInterId,
-                    // FSourceEntryID) are always written as empty or zero here, even though
-                    // ShowBill reads them back.
+                    // FSourceEntryID) are written again from the lines that ShowBill read them into.
                     this.oCnK3.RunProc("INSERT INTO ZPStockBillEntry (FInterID,FEntryID,FBrNo,FMapNumber,FMapName,FItemID,"
                         +"FAuxPropID,FUnitID,FBatchNo,FSecCoefficient,Fauxqty,FQty,FSecQty,FKFDate,FKFPeriod,FPeriodDate,FDCStockID," 
                             + "FDCSPID,Fnote,FSourceBillNo" +
@@ -118,7 +117,7 @@ namespace DAL
                             osubmodel.HQty.ToString() + "," + osubmodel.HQty.ToString() + "," + osubmodel.HSecQty.ToString() + ",'"
                             + osubmodel.HKFDate.ToShortDateString() + "'," + osubmodel.HKFPeriod.ToString() + ",'"
                             + osubmodel.HPeriodDate.ToShortDateString() + "'," + osubmodel.HWHID.ToString() + ","
-                            + osubmodel.HSPID.ToString() + ",'" + SqlStr(osubmodel.HRemark) + "','',0,0,0)");
+                            + osubmodel.HSPID.ToString() + ",'" + SqlStr(osubmodel.HRemark) + "','" + SqlStr(osubmodel.HSourceBillNo) + "','" + SqlStr(osubmodel.HSourceBillType) + "'," + osubmodel.HSourceInterID.ToString() + "," + osubmodel.HSourceEntryID.ToString() + ")");
                 }
 
                 // This runs after the header and every line are inserted and inside the same
@@ -236,7 +235,8 @@ namespace DAL
                     omodel.HCheckDate = oDataSet1.Tables[0].Rows[0]["FCheckDate"].ToString();
 
                     // FBillerID goes through isLong here. If the stored value is not numeric, the
-                    // lookup finds no user, and HMaker keeps whatever value it had before.
+                    // lookup finds no user, and HMaker is empty.
+                    omodel.HMaker = "";
                     DataSet oDataSet2 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("select fname from t_User where fuserid=" +
                         Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FBillerID"]), "t_User");
                     if (oDataSet2.Tables[0].Rows.Count != 0)
@@ -246,10 +246,10 @@ namespace DAL
                     // This overwrites the value set above, now with whitespace trimmed.
                     omodel.HCheckDate = oDataSet1.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
                     
-                    // When FCheckerID is non-zero but no user matches it, HChecker is left
-                    // unchanged rather than cleared.
+                    // When FCheckerID is non-zero but no user matches it, HChecker is cleared too.
                     if (Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FCheckerID"]) != 0)
                     {
+                        omodel.HChecker = "";
                         DataSet oDataSet4 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("select fname from t_User where fuserid=" +
                             Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                         if (oDataSet4.Tables[0].Rows.Count != 0)
@@ -355,6 +355,7 @@ namespace DAL
             {
                 ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
                 ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From  ZPStockBill where FInterID=" + lngBillKey.ToString());
+                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("Delete From ZPStockBillEntry where FInterID=@p0", "ZPStockBillEntry", lngBillKey);
                 sReturn = "删除单据成功！";
                 ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
                 return true;

@@ -173,7 +173,7 @@ namespace DAL.Tests
 
         [Theory]
         [MemberData(nameof(Kinds))]
-        public void ShowBillReadsHeaderLinesAndUserNamesAndDeleteBillRemovesTheHeader(string sKind)
+        public void ShowBillReadsHeaderLinesAndUserNamesAndDeleteBillRemovesTheBill(string sKind)
         {
             Bill b = new Bill(sKind);
             b.Header(0, "B1");
@@ -199,8 +199,27 @@ namespace DAL.Tests
 
             Assert.True(c.Call("DeleteBill", out s, 1L));
             Assert.Equal("", K3("select FInterID from " + b.Head));
+            Assert.Equal("", K3("select FInterID from " + b.Entry));
             Assert.False(c.Cls.ShowBill(1, ref s));
             Assert.Equal("单据未找到！", s);
+        }
+
+        [Theory]
+        [MemberData(nameof(Kinds))]
+        public void ModifyBillOfAShownBillKeepsTheSourceLinksOfItsLines(string sKind)
+        {
+            Bill b = new Bill(sKind);
+            b.Header(0, "B1");
+            b.Line(1, 11, 5);
+            string s = "";
+            Assert.True(b.Cls.AddBill(ref s), s);
+            TestDb.K3("update " + b.Entry + " set FSourceBillNo='S50', FSourceTranType=" + b.Type + ", FSourceInterID=50, FSourceEntryID=2");
+
+            Bill c = new Bill(sKind);
+            Assert.True(c.Cls.ShowBill(1, ref s), s);
+            Assert.True(c.Cls.ModifyBill(1, ref s), s);
+
+            Assert.Equal("1,11,S50," + b.Type + ",50,2", K3("select FEntryID, FItemID, FSourceBillNo, FSourceTranType, FSourceInterID, FSourceEntryID from " + b.Entry));
         }
 
         /// <summary>Bill 100's warehouse lines (taken from source bill 50, whose second line is gone) and a stale K3 line of bill 100.</summary>
