@@ -149,7 +149,7 @@ namespace DAL
                 + ",HMaterID,HProcID,HICMOQty,HPlanQty"
                 + ",HBeginWorkTime"
                 + ",HSourceID,HGroupID,HDeptID,HEmpID"
-                + ",HBarCode,HAddr,HBarCodeMaker,HBarCodeMakeDate)"
+                + ",HReportType,HBarCode,HAddr,HBarCodeMaker,HBarCodeMakeDate)"
                 + "  values('" + BillType + "','" + HBillSubType + "'," + omodel.HInterID + ",'" + SqlQuote(omodel.HBillNo) + "'" + "," + omodel.HBillStatus
                 + "," + "getdate()" + ",'" + SqlQuote(ClsPub.CurUserName) + "'" + "," + "getdate()" + "," + omodel.HYear.ToString()
                 + "," + omodel.HPeriod.ToString() + ",'" + SqlQuote(omodel.HRemark) + "'" + "," + omodel.HICMOInterID
@@ -157,6 +157,7 @@ namespace DAL
                 + "," + omodel.HProcExchInterID + "," + omodel.HProcExchEntryID + ",'" + SqlQuote(omodel.HProcExchBillNo) + "'"
                 + "," + omodel.HMaterID + "," + omodel.HProcID + "," + omodel.HICMOQty + "," + omodel.HPlanQty + "," + "getdate()"
                 + "," + omodel.HSourceID + "," + omodel.HGroupID + "," + omodel.HDeptID + "," + omodel.HEmpID
+                + ",'" + SqlQuote(omodel.HReportType) + "'"
                 + ",'" + SqlQuote(omodel.HBarCode) + "'"
                 + ",'" + SqlQuote(omodel.HAddr) + "'"
                 + ",'" + SqlQuote(omodel.HBarCodeMaker) + "'"

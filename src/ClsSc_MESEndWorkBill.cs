@@ -148,13 +148,13 @@ namespace DAL
 
 
                 // HDate, HEndWorkTime and HBarCodeMakeDate are stamped with the server's
-                // getdate(), not taken from omodel; HReportType is not inserted. HBillStatus is
-                // written as a bare number, while ModifyBill quotes it.
+                // getdate(), not taken from omodel. HBillStatus is written as a bare number, while
+                // ModifyBill quotes it.
                 oCn.RunProc("Insert Into Sc_MESEndWorkBillMain (HBillType,HBillSubType,HInterID,HBillNo,HBillStatus,"
                 + "HDate,HMaker,HMakeDate,HYear,HPeriod,HRemark,HICMOInterID,HICMOBillNo,"
                 + "HProcPlanInterID,HProcPlanEntryID,HProcPlanBillNo,HProcExchInterID,HProcExchEntryID,"
                 + "HProcExchBillNo,HMaterID,HProcID,HICMOQty,HPlanQty,HEndWorkTime,"
-                + "HSourceID,HGroupID,HDeptID,HEmpID,HBarCode,"
+                + "HSourceID,HGroupID,HDeptID,HEmpID,HReportType,HBarCode,"
                 + "HAddr,HBarCodeMaker,HBarCodeMakeDate,HQty,HBadCount,"
                 + "HWasterQty,HWasterQty2,HSelfBadCount,HPieceQty) " +
                 " values('" + BillType + "',"
@@ -183,6 +183,7 @@ namespace DAL
                 + omodel.HGroupID.ToString() + ","
                 + omodel.HDeptID.ToString() + ","
                 + omodel.HEmpID.ToString() + ","
+                + "'" + SqlStr(omodel.HReportType) + "',"
                 + "'" + SqlStr(omodel.HBarCode) + "',"
                 + "'" + SqlStr(omodel.HAddr) + "',"
                 + "'" + SqlStr(omodel.HBarCodeMaker) + "',"

@@ -75,9 +75,6 @@ namespace DAL
             {
                 oCn.BeginTran();
 
-                // HStationInTime and HBarCodeMakeDate are cut to their date part by
-                // ToShortDateString, so any time of day held in the model is dropped on modify,
-                // while AddBill stamps both with the server's getdate().
                 oCn.RunProc("UpDate Sc_StationInBillMain set   HBillNo='" + SqlStr(omodel.HBillNo) +
                     "',HDate='" + omodel.HDate + "',HYear='" + omodel.HYear.ToString() + "',HPeriod='" + omodel.HPeriod.ToString() +
                     "',HBillStatus='" + omodel.HBillStatus + "',HRemark='" + SqlStr(omodel.HRemark) +
@@ -94,7 +91,7 @@ namespace DAL
                     ",HProcID=" + this.omodel.HProcID.ToString()      +
                     ",HICMOQty=" + this.omodel.HICMOQty.ToString()      +
                     ",HPlanQty=" + this.omodel.HPlanQty.ToString()      +
-                    ",HStationInTime='" + this.omodel.HStationInTime.ToShortDateString() + 
+                    ",HStationInTime='" + this.omodel.HStationInTime + 
                     "',HSourceID=" + this.omodel.HSourceID.ToString()      +
                     ",HGroupID=" + this.omodel.HGroupID.ToString()      +
                     ",HDeptID=" + this.omodel.HDeptID.ToString()      +
@@ -103,7 +100,7 @@ namespace DAL
                     "',HBarCode='" + SqlStr(this.omodel.HBarCode) + 
                     "',HAddr='" + SqlStr(this.omodel.HAddr) + 
                     "',HBarCodeMaker='" + SqlStr(this.omodel.HBarCodeMaker) + 
-                    "',HBarCodeMakeDate='" + this.omodel.HBarCodeMakeDate.ToShortDateString() + 
+                    "',HBarCodeMakeDate='" + this.omodel.HBarCodeMakeDate + 
                     "' where HInterID=" + lngBillKey.ToString());
 
                 // Relations and detail rows are removed inside the same transaction as the header
@@ -149,10 +146,9 @@ namespace DAL
                 omodel.HInterID = ClsPub.CreateBillID(BillType, ref ClsPub.sExeReturnInfo);
                 oCn.BeginTran();
                 // HDate, HMakeDate, HStationInTime and HBarCodeMakeDate are all set by getdate()
-                // on insert, so the values held in the model for those fields are not stored;
-                // HReportType is not in the column list at all.
+                // on insert, so the values held in the model for those fields are not stored.
                 oCn.RunProc("Insert Into Sc_StationInBillMain " +
-                    "(HBillType,HBillSubType,HInterID,HBillNo,HBillStatus,HDate,HMaker,HMakeDate,HYear,HPeriod,HRemark,HICMOInterID,HICMOBillNo,HProcPlanInterID,HProcPlanEntryID,HProcPlanBillNo,HProcExchInterID,HProcExchEntryID,HProcExchBillNo,HMaterID,HProcID,HICMOQty,HPlanQty,HStationInTime,HSourceID,HGroupID,HDeptID,HEmpID,HBarCode,HAddr,HBarCodeMaker,HBarCodeMakeDate) " +
+                    "(HBillType,HBillSubType,HInterID,HBillNo,HBillStatus,HDate,HMaker,HMakeDate,HYear,HPeriod,HRemark,HICMOInterID,HICMOBillNo,HProcPlanInterID,HProcPlanEntryID,HProcPlanBillNo,HProcExchInterID,HProcExchEntryID,HProcExchBillNo,HMaterID,HProcID,HICMOQty,HPlanQty,HStationInTime,HSourceID,HGroupID,HDeptID,HEmpID,HReportType,HBarCode,HAddr,HBarCodeMaker,HBarCodeMakeDate) " +
                     " values('" + BillType + "','" + HBillSubType + "'," +
                     this.omodel.HInterID.ToString() + ",'" + SqlStr(this.omodel.HBillNo) + "'," +
                     this.omodel.HBillStatus.ToString() + ",getdate(),'" + SqlStr(ClsPub.CurUserName) + "',getdate()," +
@@ -164,7 +160,7 @@ namespace DAL
                     this.omodel.HICMOQty.ToString() + "," + this.omodel.HPlanQty.ToString() + ",getdate()," +
                     this.omodel.HSourceID.ToString() + "," + this.omodel.HGroupID.ToString() +
                     "," + this.omodel.HDeptID.ToString() + "," + this.omodel.HEmpID.ToString() +
-                    ",'" + SqlStr(this.omodel.HBarCode) + "','" + SqlStr(this.omodel.HAddr) + "','" + SqlStr(this.omodel.HBarCodeMaker) + "',getdate()) ");
+                    ",'" + SqlStr(this.omodel.HReportType) + "','" + SqlStr(this.omodel.HBarCode) + "','" + SqlStr(this.omodel.HAddr) + "','" + SqlStr(this.omodel.HBarCodeMaker) + "',getdate()) ");
 
                 foreach (ClsSc_StationInBillSub oSub in DetailColl)
                 {

@@ -131,7 +131,7 @@ namespace DAL
                 // ignored on insert, unlike in ModifyBill.
                 oCn.RunProc("Insert Into Sc_StationOutBillMain "
                             + "(HBillType,HBillSubType,HInterID,HBillNo,HBillStatus,HDate,HMaker,HMakeDate,HYear,HPeriod,HRemark"
-                            + ", HICMOInterID, HICMOBillNo, HProcPlanInterID, HProcPlanEntryID, HProcPlanBillNo, HProcExchInterID, HProcExchEntryID, HProcExchBillNo, HMaterID, HProcID, HICMOQty, HPlanQty, HStationOutTime, HSourceID, HGroupID, HDeptID, HEmpID, HBarCode, HAddr, HBarCodeMaker, HBarCodeMakeDate"
+                            + ", HICMOInterID, HICMOBillNo, HProcPlanInterID, HProcPlanEntryID, HProcPlanBillNo, HProcExchInterID, HProcExchEntryID, HProcExchBillNo, HMaterID, HProcID, HICMOQty, HPlanQty, HStationOutTime, HSourceID, HGroupID, HDeptID, HEmpID, HReportType, HBarCode, HAddr, HBarCodeMaker, HBarCodeMakeDate"
                             + ") "
                             + " values('" + this.BillType + "','" + this.HBillSubType + "'," + omodel.HInterID.ToString()
                             + ",'" + SqlStr(omodel.HBillNo) + "'," + omodel.HBillStatus.ToString() + ",getdate(),'" + SqlStr(ClsPub.CurUserName)
@@ -150,6 +150,7 @@ namespace DAL
                             + "," + omodel.HGroupID.ToString()
                             + "," + omodel.HDeptID.ToString()
                             + "," + omodel.HEmpID.ToString()
+                            + ",'" + SqlStr(omodel.HReportType) + "'"
                             + ",'" + SqlStr(omodel.HBarCode) + "'"
                             + ",'" + SqlStr(omodel.HAddr) + "'"
                             + ",'" + SqlStr(omodel.HBarCodeMaker) + "'"

@@ -53,11 +53,13 @@ namespace DAL.Tests
             ClsSc_MESBeginWorkBill oBegin = new ClsSc_MESBeginWorkBill();
             oBegin.omodel.HBillNo = "KG001";
             oBegin.omodel.HICMOQty = 50;
+            oBegin.omodel.HReportType = "normal";
             Assert.True(oBegin.AddBill(ref s));
             long lBegin = oBegin.omodel.HInterID;
             TestDb.Local("insert into Sc_MESBeginWorkBillSub (HInterID, HEntryID) values (" + lBegin + ", 1)");
             Assert.True(oBegin.ShowBill(lBegin, ref s));
             Assert.Single(oBegin.DetailColl);
+            Assert.Equal("normal", oBegin.omodel.HReportType);
             oBegin.omodel.HReportType = "rework";
             Assert.True(oBegin.ModifyBill(lBegin, ref s));
             Assert.True(oBegin.CheckBill(lBegin, ref s));
@@ -70,9 +72,11 @@ namespace DAL.Tests
             ClsSc_MESEndWorkBill oEnd = new ClsSc_MESEndWorkBill();
             oEnd.omodel.HBillNo = "WG001";
             oEnd.omodel.HQty = 48;
+            oEnd.omodel.HReportType = "normal";
             Assert.True(oEnd.AddBill(ref s));
             long lEnd = oEnd.omodel.HInterID;
             Assert.True(oEnd.ShowBill(lEnd, ref s));
+            Assert.Equal("normal", oEnd.omodel.HReportType);
             oEnd.omodel.HBadCount = 2;
             Assert.True(oEnd.ModifyBill(lEnd, ref s));
             Assert.True(oEnd.CheckBill(lEnd, ref s));
@@ -85,7 +89,7 @@ namespace DAL.Tests
             ClsSc_MESStopWorkBill oStop = new ClsSc_MESStopWorkBill();
             oStop.omodel.HBillNo = "TG001";
             oStop.omodel.HStopReason = "no material";
-            oStop.omodel.HStopEndWorkTime = new DateTime(2026, 12, 2);
+            oStop.omodel.HStopEndWorkTime = new DateTime(2026, 12, 2, 9, 45, 0);
             Assert.True(oStop.AddBill(ref s));
             long lStop = oStop.omodel.HInterID;
             Assert.True(oStop.ShowBill(lStop, ref s));
@@ -94,7 +98,7 @@ namespace DAL.Tests
             Assert.True(oStop.CheckBill(lStop, ref s));
             ClsSc_MESStopWorkBill oStopShown = new ClsSc_MESStopWorkBill();
             Assert.True(oStopShown.ShowBill(lStop, ref s));
-            Assert.Equal(new object[] { "TG001", "machine down", new DateTime(2026, 12, 2), "3789", "tester" },
+            Assert.Equal(new object[] { "TG001", "machine down", new DateTime(2026, 12, 2, 9, 45, 0), "3789", "tester" },
                 new object[] { oStopShown.omodel.HBillNo, oStopShown.omodel.HStopReason, oStopShown.omodel.HStopEndWorkTime,
                     oStopShown.omodel.HBillType, oStopShown.omodel.HChecker });
         }
@@ -106,25 +110,30 @@ namespace DAL.Tests
             ClsSc_StationInBill oIn = new ClsSc_StationInBill();
             oIn.omodel.HBillNo = "JZ001";
             oIn.omodel.HBarCode = "BC01";
+            oIn.omodel.HReportType = "normal";
             Assert.True(oIn.AddBill(ref s));
             long lIn = oIn.omodel.HInterID;
             TestDb.Local("insert into Sc_StationInBillSub (HInterID, HEntryID) values (" + lIn + ", 1)");
             Assert.True(oIn.ShowBill(lIn, ref s));
+            Assert.Equal("normal", oIn.omodel.HReportType);
             oIn.omodel.HAddr = "line 2";
+            oIn.omodel.HStationInTime = new DateTime(2026, 12, 3, 8, 30, 0);
             Assert.True(oIn.ModifyBill(lIn, ref s));
             Assert.True(oIn.CheckBill(lIn, ref s));
             ClsSc_StationInBill oInShown = new ClsSc_StationInBill();
             Assert.True(oInShown.ShowBill(lIn, ref s));
-            Assert.Equal(new object[] { "JZ001", "BC01", "line 2", "3792", "tester" },
+            Assert.Equal(new object[] { "JZ001", "BC01", "line 2", "3792", "tester", new DateTime(2026, 12, 3, 8, 30, 0) },
                 new object[] { oInShown.omodel.HBillNo, oInShown.omodel.HBarCode, oInShown.omodel.HAddr,
-                    oInShown.omodel.HBillType, oInShown.omodel.HChecker });
+                    oInShown.omodel.HBillType, oInShown.omodel.HChecker, oInShown.omodel.HStationInTime });
             Assert.Empty(Rows("select HInterID from Sc_StationInBillSub").Rows);
 
             ClsSc_StationOutBill oOut = new ClsSc_StationOutBill();
             oOut.omodel.HBillNo = "CZ001";
+            oOut.omodel.HReportType = "normal";
             Assert.True(oOut.AddBill(ref s));
             long lOut = oOut.omodel.HInterID;
             Assert.True(oOut.ShowBill(lOut, ref s));
+            Assert.Equal("normal", oOut.omodel.HReportType);
             oOut.omodel.HRemark = "late";
             Assert.True(oOut.ModifyBill(lOut, ref s));
             Assert.True(oOut.CheckBill(lOut, ref s));
