@@ -316,7 +316,7 @@ namespace DAL
                 string CurUserName = ClsPub.CurUserName;
                 // The date comes from ClsPub.GetServerDate rather than the client clock, and it is
                 // written as a quoted string.
-                string CDate = ClsPub.GetServerDate(-1L);
+                string CDate = ClsPub.GetServerDate(-1);
                 //更新单据表头审核人审核日期
                 oCn.RunProc(" Update " + this.MvarItemKey + " set HChecker='"
                 + SqlStr(CurUserName) + "',HCheckDate='"

@@ -66,7 +66,7 @@ namespace DAL
                 // The user lookup goes through oK3Cn, while all the writes below go through oCnK3
                 // inside its transaction. When no t_User row matches the current user name, the
                 // biller falls back to the fixed user id 16394.
-                System.Data.DataSet oDataSetUser = ((Pub_Class.ClsSqlHelper)oK3Cn).RunProcReturn(
+                System.Data.DataSet oDataSetUser = oK3Cn.RunProcReturn(
                  "select top 1 fuserid from t_User where fname='" + SqlStr(Pub_Class.ClsPub.CurUserName) + "'", "t_User");
                 if (oDataSetUser.Tables[0].Rows.Count != 0)
                 {
@@ -80,9 +80,9 @@ namespace DAL
                 }
                 omodel.HBillType = this.BillType;
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From ZPStockBill  where FInterID=" + lngBillKey.ToString());
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From ZPStockBillEntry  where FInterID=" + lngBillKey.ToString());
+                this.oCnK3.BeginTran();
+                this.oCnK3.RunProc("Delete From ZPStockBill  where FInterID=" + lngBillKey.ToString());
+                this.oCnK3.RunProc("Delete From ZPStockBillEntry  where FInterID=" + lngBillKey.ToString());
                 omodel.HInterID = lngBillKey;
 
                 // Rows are deleted and re-inserted inside one transaction, so any failure before
@@ -128,13 +128,13 @@ namespace DAL
 
                 sReturn = "修改单据成功！";
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
+                this.oCnK3.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RollBack();
+                this.oCnK3.RollBack();
                 return false;
             }
         }
@@ -145,7 +145,7 @@ namespace DAL
         {
             try
             {
-                System.Data.DataSet oDataSetUser = ((Pub_Class.ClsSqlHelper)oK3Cn).RunProcReturn(
+                System.Data.DataSet oDataSetUser = oK3Cn.RunProcReturn(
                         "select top 1 fuserid from t_User where fname='" + SqlStr(Pub_Class.ClsPub.CurUserName) + "'", "t_User");
                 if (oDataSetUser.Tables[0].Rows.Count != 0)
                 {
@@ -160,12 +160,12 @@ namespace DAL
                 // GetICMaxNum runs before BeginTran, so the number it hands out is not rolled back
                 // if the insert fails; a failed save leaves a gap in the FInterID sequence. ltrim
                 // turns the output into text, which isLong parses back into the new key.
-                System.Data.DataSet oDataSet = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn(
+                System.Data.DataSet oDataSet = this.oCnK3.RunProcReturn(
                         "declare @InterID int set @InterID=0 exec GetICMaxNum 'ZPStockBill', @InterID output, 1  select ltrim(@InterID)", "GetICMaxNum");
                 //新的单据表头Int类型主键
                 omodel.HInterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[0][0]);
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
+                this.oCnK3.BeginTran();
                 this.oCnK3.RunProc("INSERT INTO ZPStockBill(FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave," +
 		                    "FROB,Fdate,FRelateBillInterID,FCheckDate,FBillerID,FMultiCheckDate1,FMultiCheckDate2,FMultiCheckDate3,FMultiCheckDate4," +
 		                    "FMultiCheckDate5,FMultiCheckDate6,FSelTranType,FSupplyID,FCustID,FDeptID,FEmpID,FDCStockID,FManagerID,FFManagerID,"
@@ -195,13 +195,13 @@ namespace DAL
 
                 sReturn = "新增单据成功！";
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
+                this.oCnK3.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RollBack();
+                this.oCnK3.RollBack();
                 return false;
             }
         }
@@ -212,7 +212,7 @@ namespace DAL
         {
             try
             {
-                DataSet oDataSet1 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("Select * from ZPStockBill Where FInterID=" + lngBillKey.ToString(), "ZPStockBill");
+                DataSet oDataSet1 = this.oCnK3.RunProcReturn("Select * from ZPStockBill Where FInterID=" + lngBillKey.ToString(), "ZPStockBill");
                 if (oDataSet1.Tables[0].Rows.Count == 0)
                 {
                     sReturn = "单据未找到！";
@@ -237,7 +237,7 @@ namespace DAL
                     // FBillerID goes through isLong here. If the stored value is not numeric, the
                     // lookup finds no user, and HMaker is empty.
                     omodel.HMaker = "";
-                    DataSet oDataSet2 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("select fname from t_User where fuserid=" +
+                    DataSet oDataSet2 = this.oCnK3.RunProcReturn("select fname from t_User where fuserid=" +
                         Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FBillerID"]), "t_User");
                     if (oDataSet2.Tables[0].Rows.Count != 0)
                     {
@@ -250,7 +250,7 @@ namespace DAL
                     if (Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FCheckerID"]) != 0)
                     {
                         omodel.HChecker = "";
-                        DataSet oDataSet4 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("select fname from t_User where fuserid=" +
+                        DataSet oDataSet4 = this.oCnK3.RunProcReturn("select fname from t_User where fuserid=" +
                             Pub_Class.ClsPub.isLong(oDataSet1.Tables[0].Rows[0]["FCheckerID"]), "t_User");
                         if (oDataSet4.Tables[0].Rows.Count != 0)
                         {
@@ -262,7 +262,7 @@ namespace DAL
                         omodel.HChecker = "";
                     }
 
-                    DataSet oDataSet5 = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("Select * from ZPStockBillEntry Where FInterID=" + lngBillKey.ToString(), "ZPStockBillEntry");
+                    DataSet oDataSet5 = this.oCnK3.RunProcReturn("Select * from ZPStockBillEntry Where FInterID=" + lngBillKey.ToString(), "ZPStockBillEntry");
                     // The lines are replaced only after the header has loaded. If no header is
                     // found, the method returns early and leaves DetailColl holding the previous
                     // bill's lines.
@@ -325,7 +325,7 @@ namespace DAL
                 {
                     sSqlCmd = "Select FInterID from ZPStockBill where FTranType='" + BillType + "' and FBillNo ='" + SqlStr(sBillNo) + "' and FInterID<>" + lngBillKey.ToString();
                 }
-                DataSet oDataSet = ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn(sSqlCmd, "ZPStockBill");
+                DataSet oDataSet = this.oCnK3.RunProcReturn(sSqlCmd, "ZPStockBill");
 
                 if (oDataSet.Tables[0].Rows.Count != 0)
                 {
@@ -353,17 +353,17 @@ namespace DAL
         {
             try
             {
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From  ZPStockBill where FInterID=" + lngBillKey.ToString());
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProcReturn("Delete From ZPStockBillEntry where FInterID=@p0", "ZPStockBillEntry", lngBillKey);
+                this.oCnK3.BeginTran();
+                this.oCnK3.RunProc("Delete From  ZPStockBill where FInterID=" + lngBillKey.ToString());
+                this.oCnK3.RunProcReturn("Delete From ZPStockBillEntry where FInterID=@p0", "ZPStockBillEntry", lngBillKey);
                 sReturn = "删除单据成功！";
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
+                this.oCnK3.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RollBack();
+                this.oCnK3.RollBack();
                 throw ex;
             }
         }
@@ -382,9 +382,9 @@ namespace DAL
         {
             try
             {
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From ZPStockBill  where FInterID=" + omodel.HInterID.ToString());
-                ((SQLHelper.ClsCNK3)oCnK3).RunProc("EXEC h_p_Kf_VirtualStockOutBillSub_Insert_K3 " + omodel.HInterID.ToString()
+                this.oCnK3.BeginTran();
+                this.oCnK3.RunProc("Delete From ZPStockBill  where FInterID=" + omodel.HInterID.ToString());
+                oCnK3.RunProc("EXEC h_p_Kf_VirtualStockOutBillSub_Insert_K3 " + omodel.HInterID.ToString()
                                      + ",'" + SqlStr(omodel.HBillNo) + "'");
 
                 this.oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,"
@@ -401,18 +401,18 @@ namespace DAL
                                                  + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                                                  + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("EXEC h_p_K3_UpdateBillRelateData_MoveStock_New " + omodel.HInterID.ToString());
+                this.oCnK3.RunProc("EXEC h_p_K3_UpdateBillRelateData_MoveStock_New " + omodel.HInterID.ToString());
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("EXEC h_p_Kf_VirtualStockOutBill_Check_K3 " + omodel.HInterID.ToString());
+                this.oCnK3.RunProc("EXEC h_p_Kf_VirtualStockOutBill_Check_K3 " + omodel.HInterID.ToString());
 
                 sReturn = "新增单据成功！";
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
+                this.oCnK3.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RollBack();
+                this.oCnK3.RollBack();
                 // Unlike AddBill and ModifyBill, the handheld and warehouse-system methods roll
                 // back and then rethrow, so callers get an exception as well as sReturn.
                 throw ex;
@@ -426,9 +426,9 @@ namespace DAL
         {
             try
             {
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).BeginTran();
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("Delete From ZPStockBill  where FInterID=" + omodel.HInterID.ToString());
-                ((SQLHelper.ClsCNK3)oCnK3).RunProc("EXEC h_p_Kf_VirtualStockOutBillSub_Insert_K3 " + omodel.HInterID.ToString()
+                this.oCnK3.BeginTran();
+                this.oCnK3.RunProc("Delete From ZPStockBill  where FInterID=" + omodel.HInterID.ToString());
+                oCnK3.RunProc("EXEC h_p_Kf_VirtualStockOutBillSub_Insert_K3 " + omodel.HInterID.ToString()
                                      + ",'" + SqlStr(omodel.HBillNo) + "'");
 
                 this.oCnK3.RunProc("INSERT INTO ZPStockBill (FInterID,FBillNo,FBrNo,FTranType,FCancellation,FStatus,FUpStockWhenSave,"
@@ -445,18 +445,18 @@ namespace DAL
                                                  + omodel.HFManagerID.ToString() + "," + omodel.HSManagerID.ToString()
                                                  + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("EXEC h_p_K3_UpdateBillRelateData_MoveStock_Back_New " + omodel.HInterID.ToString());
+                this.oCnK3.RunProc("EXEC h_p_K3_UpdateBillRelateData_MoveStock_Back_New " + omodel.HInterID.ToString());
 
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RunProc("EXEC h_p_Kf_VirtualStockOutBill_Check_K3 " + omodel.HInterID.ToString());
+                this.oCnK3.RunProc("EXEC h_p_Kf_VirtualStockOutBill_Check_K3 " + omodel.HInterID.ToString());
 
                 sReturn = "新增单据成功！";
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).Commit();
+                this.oCnK3.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCnK3).RollBack();
+                this.oCnK3.RollBack();
                 throw ex;
             }
         }
@@ -469,18 +469,18 @@ namespace DAL
         {
             try
             {
-                ((Pub_Class.ClsSqlHelper)this.oCn).BeginTran();
+                this.oCn.BeginTran();
 
-                ((SQLHelper.ClsCN)oCn).RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_Insert " + omodel.HInterID.ToString() + ",'" + BillType + "','" + SqlStr(omodel.HBillNo) + "'");
+                oCn.RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_Insert " + omodel.HInterID.ToString() + ",'" + BillType + "','" + SqlStr(omodel.HBillNo) + "'");
 
                 sReturn = "新增成功！";
-                ((Pub_Class.ClsSqlHelper)this.oCn).Commit();
+                this.oCn.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCn).RollBack();
+                this.oCn.RollBack();
                 throw ex;
             }
         }
@@ -492,22 +492,22 @@ namespace DAL
         {
             try
             {
-                ((Pub_Class.ClsSqlHelper)this.oCn).BeginTran();
+                this.oCn.BeginTran();
 
-                ((SQLHelper.ClsCN)oCn).RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_RowInsert " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString()
+                oCn.RunProc("EXEC h_p_Kf_ZPStockBillSub_WMS_RowInsert " + sHSourceInterID.ToString() + "," + sHSourceEntryID.ToString()
                     + ",'" + BillType + "'");
 
-                ((SQLHelper.ClsCN)oCn).RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " + sHSourceInterID.ToString() + ","
+                oCn.RunProc("EXEC h_p_K3_MoveStock_Status_UPDate " + sHSourceInterID.ToString() + ","
                     + sHSourceEntryID.ToString() + ",'" + BillType + "'");
 
                 sReturn = "新增成功！";
-                ((Pub_Class.ClsSqlHelper)this.oCn).Commit();
+                this.oCn.Commit();
                 return true;
             }
             catch (Exception ex)
             {
                 sReturn = ex.Message;
-                ((Pub_Class.ClsSqlHelper)this.oCn).RollBack();
+                this.oCn.RollBack();
                 throw ex;
             }
         }
@@ -522,7 +522,7 @@ namespace DAL
                 // nolock reads can see rows from transactions that have not yet committed. Rows
                 // are filtered on both HInterID and HBillType, because the table holds rows for
                 // other bill types as well.
-                DataSet oDataSet = ((SQLHelper.ClsCN)this.oCn).RunProcReturn("Select * from Kf_ZPStockBillSub_WMS   with (nolock) Where HInterID=" + lngBillKey.ToString() +
+                DataSet oDataSet = this.oCn.RunProcReturn("Select * from Kf_ZPStockBillSub_WMS   with (nolock) Where HInterID=" + lngBillKey.ToString() +
                     " and HBillType='" + BillType + "'", "Kf_ZPStockBillSub_WMS");
                 // Clearing before the loop means an empty result leaves DetailSubColl empty, while
                 // the method still reports success.

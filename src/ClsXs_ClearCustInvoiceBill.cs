@@ -59,10 +59,8 @@ namespace DAL
             DataSet rsDBTemp2 = new DataSet();
             try
             {
-                // Reads go through the office database connection oCn, not the ERP connection used
-                // by the return-notice class.
-                ClsSqlHelper oCns = (ClsSqlHelper)oCn;
-                rsDBTemp = oCns.RunProcReturn("Select * from Xs_ClearCustInvoiceBillMain Where HInterID=" + lngBillKey.ToString(), "Xs_ClearCustInvoiceBillMain");
+                // Reads go through the Local database connection oCn, not the K3 connection.
+                rsDBTemp = oCn.RunProcReturn("Select * from Xs_ClearCustInvoiceBillMain Where HInterID=" + lngBillKey.ToString(), "Xs_ClearCustInvoiceBillMain");
                 // An unknown key returns false with a message instead of throwing, and leaves
                 // omodel and DetailColl as they were.
                 if (rsDBTemp.Tables[0].Rows.Count == 0)
@@ -125,7 +123,7 @@ namespace DAL
 
                 // Lines are matched on the same HInterID as the header, so one invoice may have
                 // zero lines and still load successfully.
-                rsDBTemp2 = oCns.RunProcReturn("Select * from Xs_ClearCustInvoiceBillSub Where HInterID=" + lngBillKey.ToString(), "Xs_ClearCustInvoiceBillSub");
+                rsDBTemp2 = oCn.RunProcReturn("Select * from Xs_ClearCustInvoiceBillSub Where HInterID=" + lngBillKey.ToString(), "Xs_ClearCustInvoiceBillSub");
 
                 //显示单据子表内容
                 DetailColl.Clear();

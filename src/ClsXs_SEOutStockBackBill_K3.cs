@@ -68,9 +68,7 @@ namespace DAL
                     SqlStr = "Select FInterID from SEOutStock where FTranType='" + this.BillType + "' and FBillNo ='" + sSafeBillNo + "' and FInterID<>" + lngBillKey;
                 }
                 // The check runs against the ERP database, oK3Cn, where the notices live.
-                ClsSqlHelper oCns = (ClsSqlHelper)oK3Cn;
-
-                rsDBTemp = oCns.RunProcReturn(SqlStr, "SEOutStock");
+                rsDBTemp = oK3Cn.RunProcReturn(SqlStr, "SEOutStock");
                 // Any matching row means duplicate; the count of matches is not used.
                 if (rsDBTemp.Tables[0].Rows.Count != 0)
                 {
@@ -97,8 +95,7 @@ namespace DAL
         {
             string SqlStr = "";
             SqlStr = "Delete From SEOutStockEntry where FInterID=" + lngBillKey;
-            ClsSqlHelper OCn = (ClsSqlHelper)oK3Cn;
-            OCn.RunProc(SqlStr);
+            oK3Cn.RunProc(SqlStr);
         }
 
         /// <summary>
@@ -108,8 +105,7 @@ namespace DAL
         {
             string SqlStr = "";
             SqlStr = "Delete From SEOutStock where FInterID=" + lngBillKey;
-            ClsSqlHelper OCn = (ClsSqlHelper)oK3Cn;
-            OCn.RunProc(SqlStr);
+            oK3Cn.RunProc(SqlStr);
         }
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
@@ -119,15 +115,14 @@ namespace DAL
             {
                 // Both deletes share one transaction on the ERP connection so a notice is never
                 // left with lines but no header, or the reverse.
-                ClsSqlHelper oCns = (ClsSqlHelper)oK3Cn;
-                oCns.BeginTran();
+                oK3Cn.BeginTran();
 
                 //删除单据
                 DeleteBillSub(lngBillKey);
                 DeleteBillMain(lngBillKey);
                 sReturn = "删除单据成功！";
                 // A key that matches no rows still commits and reports success.
-                oCns.Commit();
+                oK3Cn.Commit();
                 return true;
             }
             catch (Exception e)
@@ -135,8 +130,7 @@ namespace DAL
                 sReturn = e.Message;
                 // Any failure rolls back both deletes and returns false with the error text
                 // instead of throwing.
-                ClsSqlHelper oCns = (ClsSqlHelper)oK3Cn;
-                oCns.RollBack();
+                oK3Cn.RollBack();
                 return false;
             }
         }
@@ -155,8 +149,7 @@ namespace DAL
 
             try
             {
-                ClsSqlHelper oCns = (ClsSqlHelper)oK3Cn;
-                rsDBTemp = oCns.RunProcReturn("Select * from SEOutStock Where FInterID=" + Convert.ToString(lngBillKey), "SEOutStock");
+                rsDBTemp = oK3Cn.RunProcReturn("Select * from SEOutStock Where FInterID=" + Convert.ToString(lngBillKey), "SEOutStock");
                 if (rsDBTemp.Tables[0].Rows.Count == 0)
                 {
                     sReturn = "单据未找到！";
@@ -194,7 +187,7 @@ namespace DAL
 
                 // Lines are read by the same FInterID; zero lines still counts as a successful
                 // load.
-                rsDBTemp2 = oCns.RunProcReturn("Select * from SEOutStockEntry Where FInterID=" + Convert.ToString(lngBillKey), "SEOutStockEntry");
+                rsDBTemp2 = oK3Cn.RunProcReturn("Select * from SEOutStockEntry Where FInterID=" + Convert.ToString(lngBillKey), "SEOutStockEntry");
 
                 //显示单据子表内容
                 DetailColl.Clear();
@@ -223,7 +216,7 @@ namespace DAL
                     Cls.HSourceBillType = rsDBTemp2.Tables[0].Rows[i]["FSourceTranType"].ToString().Trim();
                     Cls.HSourceBillNo = rsDBTemp2.Tables[0].Rows[i]["FSourceBillNo"].ToString().Trim();
 
-                    DetailColl.Add((ClsXs_SeOutStockBackBillSub_K3)Cls);
+                    DetailColl.Add(Cls);
                 }
                 sReturn = "显示单据成功！";
                 return true;

@@ -188,14 +188,14 @@ namespace DAL
                 // the RollBack in this method does not undo the fetch. The value is read as text
                 // from the first column of the first row and parsed into HInterID.
                 dSetTemp = oK3Cn.RunProcReturn("declare @InterID int set @InterID=0 exec GetICMaxNum 't_RP_NewReceiveBill', @InterID output, 1, 16394 select ltrim(@InterID)", "GetICMaxNum");
-                ((ClsXt_BaseBillMain)omodel).HInterID = ClsPub.isLong(dSetTemp.Tables[0].Rows[0][0]);
+                omodel.HInterID = ClsPub.isLong(dSetTemp.Tables[0].Rows[0][0]);
 
                 // Everything from here to Commit forms one unit: if the header or any detail
                 // insert throws, the catch rolls back all rows written so far.
                 oK3Cn.BeginTran();
 
                 oK3Cn.RunProc("Insert Into t_RP_NewReceiveBill (FBillID,FNumber,FBillType,FPre,FRP,FClassTypeID,FDate,FFincDate,FItemClassID,FRPBank_Pay,FBankAcct_Pay,faccountid,FRPBank,FBankAcct,FCurrencyID,FExchangeRate,FReceiveCyID,FAmount,FAmountFor,FReceiveAmount,FReceiveAmountFor,FDiscountAmount,FDiscountAmountFor,FContractID,FContractNo,FCustomer,FDepartment,FEmployee,FExplanation) "
-                                    + " values(" + ((ClsXt_BaseBillMain)omodel).HInterID.ToString() + ",'" + SqlStr(((ClsXt_BaseBillMain)omodel).HBillNo) + "',0,1,1," + BillType + ",'" + ((ClsXt_BaseBillMain)omodel).HDate.ToShortDateString() + "','" + omodel.HFincDate.ToShortDateString() + "'," +
+                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "',0,1,1," + BillType + ",'" + omodel.HDate.ToShortDateString() + "','" + omodel.HFincDate.ToShortDateString() + "'," +
                                     omodel.HItemClassID.ToString() + ",'" + SqlStr(omodel.HRPBank_Pay) + "','" + SqlStr(omodel.HBankAcct_Pay) + "'," + omodel.HAccountid.ToString() + ",'" + SqlStr(omodel.HRPBank) + "','" + SqlStr(omodel.HBankAcct) + "'," +
                                     omodel.HCurrencyID.ToString() + "," + omodel.HExchangeRate.ToString() + "," + omodel.HReceiveCyID.ToString() + ", " + omodel.HAmount.ToString() + "," + omodel.HAmountFor.ToString() +
                                     "," + omodel.HReceiveAmount.ToString() + "," + omodel.HReceiveAmountFor.ToString() + "," + omodel.HDiscountAmount.ToString() + ", " + omodel.HDiscountAmountFor.ToString() +
@@ -208,7 +208,7 @@ namespace DAL
                     // Detail rows take their FBillID from the HInterID that was just fetched,
                     // which ties them to the header inserted above.
                     oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor)"
-                                    + " values(" + ((ClsXt_BaseBillMain)omodel).HInterID.ToString() + ",'" + SqlStr(sSub.HContractNo) + "', " + sSub.HMaterID.ToString() + "," + sSub.HPropertyID.ToString() + "," + sSub.HUnitID.ToString() + "," +
+                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(sSub.HContractNo) + "', " + sSub.HMaterID.ToString() + "," + sSub.HPropertyID.ToString() + "," + sSub.HUnitID.ToString() + "," +
                                     sSub.HQuantity.ToString() + "," + sSub.HTaxPrice.ToString() + ", " + sSub.HAccountID.ToString() + "," + sSub.HReceiveCyID.ToString() + ",'" + SqlStr(sSub.HReceiveCyName) + "'," + sSub.HReceiveExchangeRate.ToString() + "," +
                                     sSub.HReceiveAmount.ToString() + ", " + sSub.HReceiveAmountFor.ToString() + "," + sSub.HSettleCyID.ToString() + ",'" + SqlStr(sSub.HSettleCyName) + "'," +
                                     sSub.HSettleExchangeRate.ToString() + "," + sSub.HSettleQuantity.ToString() + ", " + sSub.HSettleAmount.ToString() + "," + sSub.HSettleAmountFor.ToString() + "," +
@@ -238,9 +238,9 @@ namespace DAL
                     sReturn = "单据未找到！";
                     return false;
                 }
-                ((ClsXt_BaseBillMain)omodel).HInterID = ClsPub.isLong(dSetMain.Tables[0].Rows[0]["FBillID"]);
-                ((ClsXt_BaseBillMain)omodel).HBillNo = dSetMain.Tables[0].Rows[0]["FNumber"].ToString().Trim();
-                ((ClsXt_BaseBillMain)omodel).HDate = Convert.ToDateTime(dSetMain.Tables[0].Rows[0]["FDate"].ToString().Trim());
+                omodel.HInterID = ClsPub.isLong(dSetMain.Tables[0].Rows[0]["FBillID"]);
+                omodel.HBillNo = dSetMain.Tables[0].Rows[0]["FNumber"].ToString().Trim();
+                omodel.HDate = Convert.ToDateTime(dSetMain.Tables[0].Rows[0]["FDate"].ToString().Trim());
                 // The isLong, isDoule, isStrNull and isDate helpers turn column values into typed
                 // fields. Only HDate uses Convert.ToDateTime directly, and that call throws if the
                 // text is not a valid date.

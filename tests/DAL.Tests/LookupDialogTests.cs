@@ -49,7 +49,7 @@ namespace DAL.Tests
                             oGrid.Rows[i].Selected = true;
                         }
                     }
-                    ((Button)(bOK ? oForm.AcceptButton : oForm.CancelButton)).PerformClick();
+                    (bOK ? oForm.AcceptButton : oForm.CancelButton).PerformClick();
                 }
                 catch (Exception ex)
                 {
