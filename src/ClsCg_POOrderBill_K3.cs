@@ -85,7 +85,6 @@ namespace DAL
 
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet ds = new DataSet();
             try
             {
                 // Lines are deleted before the header within one transaction, so a failure leaves

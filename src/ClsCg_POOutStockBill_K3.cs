@@ -96,8 +96,6 @@ namespace DAL
         /// </summary>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet ods = new DataSet();
-
             try
             {
                 oK3Cn.BeginTran();

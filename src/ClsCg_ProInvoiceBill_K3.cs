@@ -99,7 +99,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet o = new DataSet();
             try
             {
                 // Lines and header are deleted in one transaction so that a failure never leaves a

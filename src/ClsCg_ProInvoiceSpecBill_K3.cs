@@ -110,8 +110,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            // rs is never used in this method.
-            DataSet rs = new DataSet();
             try
             {
                 // Details are deleted before the header inside one transaction, so a failure part

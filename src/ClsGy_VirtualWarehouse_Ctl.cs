@@ -154,11 +154,10 @@ namespace DAL
         /// </summary>
         public bool UPDateSPFlag(Int64 sItemID)
         {
-            DataSet oDs;
             string cmd = "update " + MvarItemKey + " set HSPFlag=1 Where HItemID=" + sItemID;
             try
             {
-                oDs = oCn.RunProcReturn(cmd, MvarItemKey, ref ClsPub.sExeReturnInfo);
+                oCn.RunProcReturn(cmd, MvarItemKey, ref ClsPub.sExeReturnInfo);
                 return true;
             }
             catch (Exception Ex)

@@ -206,7 +206,6 @@ namespace DAL
             try
             {
                 Pub_Control.frmHlpInfo l_HlpInfoFrm = new Pub_Control.frmHlpInfo();
-                string sSql = SQLName;
                 l_HlpInfoFrm.sTitle = MvarReportTitle;
                 l_HlpInfoFrm.sBill = "h_v_K3_Material";
                 l_HlpInfoFrm.txtFindInfo.Text = WherePart;
@@ -262,7 +261,6 @@ namespace DAL
             try
             {
                 Pub_Control.frmHlpInfo l_HlpInfoFrm = new Pub_Control.frmHlpInfo();
-                string sSql = SQLName;
                 l_HlpInfoFrm.sTitle = MvarReportTitle;
                 l_HlpInfoFrm.sBill = "h_v_K3_Material";
                 l_HlpInfoFrm.txtFindInfo.Text = WherePart;

@@ -113,8 +113,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(Int64 lngBillKey, ref string sReturn)
         {
-            // This DataSet is never read.
-            DataSet ods = new DataSet();
             try
             {
                 // Lines are deleted before the header in one transaction, so a failure leaves

@@ -12,7 +12,6 @@ namespace DAL
 	/// </summary>
 	public class ClsKf_STJGOutBill_K3:DBUtility.ClsXt_BaseBill
 	{
-        private DataSet Ds;
         public ClsKf_STJGOutBillMain_K3 omodel = new ClsKf_STJGOutBillMain_K3();
         public System.Collections.Generic.List<ClsKf_STJGOutBillSub_K3> DetailColl = new System.Collections.Generic.List<ClsKf_STJGOutBillSub_K3>();
         public System.Collections.Generic.List<ClsKf_STJGOutBillScheme_K3> DetailSubColl = new System.Collections.Generic.List<ClsKf_STJGOutBillScheme_K3>();
@@ -312,7 +311,6 @@ namespace DAL
         /// <returns>成功为true</returns>
         public virtual bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet Ds;
             try
             {
                 oCnK3.BeginTran();
@@ -344,7 +342,6 @@ namespace DAL
         /// </summary>
         public bool AddBill_PDA(ref string sReturn)
         {
-            DataSet Ds;
             try
             {
                 oCnK3.BeginTran();
@@ -379,7 +376,6 @@ namespace DAL
         /// </summary>
         public bool AddBill_PDA_Back(ref string sReturn)
         {
-            DataSet Ds;
             try
             {
                 oCnK3.BeginTran();
@@ -416,7 +412,6 @@ namespace DAL
         /// </summary>
         public bool AddBill_WMS_PDA(ref string sReturn)
         {
-            DataSet Ds;
             try
             {
                 // The WMS sync runs on oCn, not oCnK3, so it commits or rolls back independently
@@ -442,7 +437,6 @@ namespace DAL
         /// </summary>
         public bool AddBill_WMS_PDA(long sHSourceInterID, long sHSourceEntryID, ref string sReturn)
         {
-            DataSet Ds;
             try
             {
                 oCn.BeginTran();

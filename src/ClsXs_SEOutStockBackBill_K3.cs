@@ -109,8 +109,6 @@ namespace DAL
         }
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet rsDBTemp = new DataSet();
-
             try
             {
                 // Both deletes share one transaction on the ERP connection so a notice is never

@@ -122,8 +122,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            // The DataSet created here is never used.
-            DataSet ods = new DataSet();
             try
             {
                 // Lines are deleted before the header, inside one transaction, so a failure in

@@ -94,7 +94,6 @@ namespace DAL
         /// </summary>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet DS = new DataSet();
             try
             {
 

@@ -73,7 +73,6 @@ namespace DAL
             oK3Cn.RunProc("Delete From ICSale where FInterID=" + lngBillKey.ToString());
 		}
         public bool DeleteBill(long lngBillKey, ref string sReturn) {
-			DataSet rds =new DataSet();
 			try{
                 oK3Cn.BeginTran();
 				DeleteBillSub(lngBillKey);

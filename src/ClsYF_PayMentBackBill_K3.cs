@@ -118,7 +118,6 @@ namespace DAL
         /// </summary>
         public bool DeleteBill(Int64 lngBillKey, ref string sReturn)
         {
-            DataSet ods = new DataSet();
             try
             {
                 oK3Cn.BeginTran();

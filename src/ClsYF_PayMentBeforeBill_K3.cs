@@ -103,8 +103,6 @@ namespace DAL
         /// </summary>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            System.Data.DataSet ods = new System.Data.DataSet();
-
           
             try
             {

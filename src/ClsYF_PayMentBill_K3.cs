@@ -118,7 +118,6 @@ namespace DAL
             // The first failing delete stops the sequence, and the rollback undoes anything
             // already deleted. The result is reported through the return value and sReturn, not by
             // throwing.
-            DataSet tempDs = new DataSet();
             try
             {
                 // Detail lines and header are deleted in one transaction, so a bill is never left

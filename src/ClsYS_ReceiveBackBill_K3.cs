@@ -126,7 +126,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            DataSet rs = new DataSet();
             try
             {
                 // Both deletes share one transaction, so a bill is never left with its header gone

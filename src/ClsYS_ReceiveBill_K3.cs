@@ -104,7 +104,6 @@ namespace DAL
         /// </summary>
         public bool DeleteBill(long lngBillKey, ref string sReturn)
         {
-            new DataSet();
             try
             {
                 this.oK3Cn.BeginTran();

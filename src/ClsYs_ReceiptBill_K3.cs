@@ -120,8 +120,6 @@ namespace DAL
         /// <returns></returns>
         public bool DeleteBill(Int64 lngBillKey, ref string sReturn)
         {
-            // This DataSet is never read.
-            DataSet ods = new DataSet();
             try
             {
                 // Lines go first, then the header, inside one transaction, so a failure leaves
