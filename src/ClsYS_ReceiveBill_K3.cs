@@ -56,36 +56,34 @@ namespace DAL
         /// </summary>
         public bool IsExistBillNo(ref string sReturn, string sBillNo, ClsPub.Enum_BillStatus oBillStatus, long lngBillKey)
         {
-            bool flag;
             try
             {
-                string str = "";
+                string sSql = "";
                 if (oBillStatus == ClsPub.Enum_BillStatus.BillStatus_AddNew)
                 {
-                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "'";
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "'";
                 }
                 else
                 {
-                    str = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
+                    sSql = "Select FBillID from t_RP_NewReceiveBill where FClassTypeID='" + this.BillType + "' and FNumber ='" + SqlText(sBillNo) + "' and FBillID<>" + lngBillKey.ToString();
                 }
-                DataSet set = this.oK3Cn.RunProcReturn(str, "t_RP_NewReceiveBill");
-                if (set.Tables[0].Rows.Count > 0)
+                DataSet ods = this.oK3Cn.RunProcReturn(sSql, "t_RP_NewReceiveBill");
+                if (ods.Tables[0].Rows.Count > 0)
                 {
                     sReturn = "单号重复";
-                    flag = true;
+                    return true;
                 }
                 else
                 {
                     sReturn = "单号未重复";
-                    flag = false;
+                    return false;
                 }
             }
             catch (Exception exception)
             {
                 sReturn = exception.Message;
-                flag = false;
+                return false;
             }
-            return flag;
         }
 
         public void DeleteBillMain(long lngBillKey)
@@ -128,7 +126,6 @@ namespace DAL
         /// </summary>
         public override bool ModifyBill(long lngBillKey, ref string sReturn)
         {
-            bool flag;
             try
             {
                 this.oK3Cn.BeginTran();
@@ -142,14 +139,14 @@ namespace DAL
                 this.oK3Cn.RunProc("Insert Into t_RP_NewReceiveBill (FBillID,FNumber,FBillType,FPre,FRP,FClassTypeID,FDate,FFincDate,FItemClassID,FRPBank_Pay,FBankAcct_Pay,faccountid,FRPBank,FBankAcct,FCurrencyID,FExchangeRate,FReceiveCyID,FAmount,FAmountFor,FReceiveAmount,FReceiveAmountFor,FDiscountAmount,FDiscountAmountFor,FContractID,FContractNo,FCustomer,FDepartment,FEmployee,FExplanation)  values(" + lngBillKey.ToString() + ",'" + SqlText(this.omodel.HBillNo) + "',1000,0,1," + this.BillType + ",'" + this.omodel.HDate.ToShortDateString() + "','" + this.omodel.HFincDate.ToShortDateString() + "'," + this.omodel.HItemClassID.ToString() + ",'" + SqlText(this.omodel.HRPBank_Pay) + "','" + SqlText(this.omodel.HBankAcct_Pay) + "'," + this.omodel.HAccountid.ToString() + ",'" + SqlText(this.omodel.HRPBank) + "','" + SqlText(this.omodel.HBankAcct) + "'," + this.omodel.HCurrencyID.ToString() + "," + this.omodel.HExchangeRate.ToString() + "," + this.omodel.HReceiveCyID.ToString() + ", " + this.omodel.HAmount.ToString() + "," + this.omodel.HAmountFor.ToString() + "," + this.omodel.HReceiveAmount.ToString() + "," + this.omodel.HReceiveAmountFor.ToString() + "," + this.omodel.HDiscountAmount.ToString() + ", " + this.omodel.HDiscountAmountFor.ToString() + "," + this.omodel.HContractID.ToString() + ",'" + SqlText(this.omodel.HContractNo) + "'," + this.omodel.HCustomer.ToString() + "," + this.omodel.HDepartment.ToString() + ", " + this.omodel.HEmployee.ToString() + ",'" + SqlText(this.omodel.HExplanation) + "') ");
                 // One insert per line, in DetailColl order. An empty DetailColl saves a header
                 // with no lines.
-                foreach (ClsYS_ReceiveBillSub_K3 _k in this.DetailColl)
+                foreach (ClsYS_ReceiveBillSub_K3 oSub in this.DetailColl)
                 {
                     // The line key comes from omodel.HInterID, not from lngBillKey.
-                    this.oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" + this.omodel.HInterID.ToString() + ",'" + SqlText(_k.HContractNo) + "', " + _k.HMaterID.ToString() + "," + _k.HPropertyID.ToString() + "," + _k.HUnitID.ToString() + "," + _k.HQuantity.ToString() + "," + _k.HTaxPrice.ToString() + ", " + _k.HAccountID.ToString() + "," + _k.HReceiveCyID.ToString() + ",'" + SqlText(_k.HReceiveCyName) + "'," + _k.HReceiveExchangeRate.ToString() + "," + _k.HReceiveAmount.ToString() + ", " + _k.HReceiveAmountFor.ToString() + "," + _k.HSettleCyID.ToString() + ",'" + SqlText(_k.HSettleCyName) + "'," + _k.HSettleExchangeRate.ToString() + "," + _k.HSettleQuantity.ToString() + ", " + _k.HSettleAmount.ToString() + "," + _k.HSettleAmountFor.ToString() + "," + _k.HDiscount.ToString() + "," + _k.HDiscountFor.ToString() + ") ");
+                    this.oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" + this.omodel.HInterID.ToString() + ",'" + SqlText(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," + oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", " + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlText(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," + oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + "," + oSub.HSettleCyID.ToString() + ",'" + SqlText(oSub.HSettleCyName) + "'," + oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + "," + oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") ");
                 }
                 sReturn = "修改单据成功！";
                 this.oK3Cn.Commit();
-                flag = true;
+                return true;
             }
             catch (Exception exception)
             {
@@ -159,32 +156,30 @@ namespace DAL
                 // rather than a false result. sReturn is still set first.
                 throw exception;
             }
-            return flag;
         }
 
         public override bool AddBill(ref string sReturn)
         {
-            bool flag;
             try
             {
                 // The new FBillID comes from GetICMaxNum and is read back as text through ltrim.
                 // This call runs before BeginTran, so a later rollback does not undo whatever it
                 // did.
-                DataSet set = this.oK3Cn.RunProcReturn("declare @InterID int set @InterID=0 exec GetICMaxNum 't_RP_NewReceiveBill', @InterID output, 1, 16394 select ltrim(@InterID)", "GetICMaxNum");
+                DataSet ods = this.oK3Cn.RunProcReturn("declare @InterID int set @InterID=0 exec GetICMaxNum 't_RP_NewReceiveBill', @InterID output, 1, 16394 select ltrim(@InterID)", "GetICMaxNum");
                 // Stored on omodel before the inserts, because both the header and every line take
                 // their FBillID from HInterID.
-                this.omodel.HInterID = ClsPub.isLong(set.Tables[0].Rows[0][0]);
+                this.omodel.HInterID = ClsPub.isLong(ods.Tables[0].Rows[0][0]);
                 this.oK3Cn.BeginTran();
                 // FBillType 1000, FPre 0 and FRP 1 are written as fixed values for every receipt.
                 // The remaining columns come from omodel.
                 this.oK3Cn.RunProc("Insert Into t_RP_NewReceiveBill (FBillID,FNumber,FBillType,FPre,FRP,FClassTypeID,FDate,FFincDate,FItemClassID,FRPBank_Pay,FBankAcct_Pay,faccountid,FRPBank,FBankAcct,FCurrencyID,FExchangeRate,FReceiveCyID,FAmount,FAmountFor,FReceiveAmount,FReceiveAmountFor,FDiscountAmount,FDiscountAmountFor,FContractID,FContractNo,FCustomer,FDepartment,FEmployee,FExplanation)  values(" + this.omodel.HInterID.ToString() + ",'" + SqlText(this.omodel.HBillNo) + "',1000,0,1," + this.BillType + ",'" + this.omodel.HDate.ToShortDateString() + "','" + this.omodel.HFincDate.ToShortDateString() + "'," + this.omodel.HItemClassID.ToString() + ",'" + SqlText(this.omodel.HRPBank_Pay) + "','" + SqlText(this.omodel.HBankAcct_Pay) + "'," + this.omodel.HAccountid.ToString() + ",'" + SqlText(this.omodel.HRPBank) + "','" + SqlText(this.omodel.HBankAcct) + "'," + this.omodel.HCurrencyID.ToString() + "," + this.omodel.HExchangeRate.ToString() + "," + this.omodel.HReceiveCyID.ToString() + ", " + this.omodel.HAmount.ToString() + "," + this.omodel.HAmountFor.ToString() + "," + this.omodel.HReceiveAmount.ToString() + "," + this.omodel.HReceiveAmountFor.ToString() + "," + this.omodel.HDiscountAmount.ToString() + ", " + this.omodel.HDiscountAmountFor.ToString() + "," + this.omodel.HContractID.ToString() + ",'" + SqlText(this.omodel.HContractNo) + "'," + this.omodel.HCustomer.ToString() + "," + this.omodel.HDepartment.ToString() + ", " + this.omodel.HEmployee.ToString() + ",'" + SqlText(this.omodel.HExplanation) + "') ");
-                foreach (ClsYS_ReceiveBillSub_K3 _k in this.DetailColl)
+                foreach (ClsYS_ReceiveBillSub_K3 oSub in this.DetailColl)
                 {
-                    this.oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" + this.omodel.HInterID.ToString() + ",'" + SqlText(_k.HContractNo) + "', " + _k.HMaterID.ToString() + "," + _k.HPropertyID.ToString() + "," + _k.HUnitID.ToString() + "," + _k.HQuantity.ToString() + "," + _k.HTaxPrice.ToString() + ", " + _k.HAccountID.ToString() + "," + _k.HReceiveCyID.ToString() + ",'" + SqlText(_k.HReceiveCyName) + "'," + _k.HReceiveExchangeRate.ToString() + "," + _k.HReceiveAmount.ToString() + ", " + _k.HReceiveAmountFor.ToString() + "," + _k.HSettleCyID.ToString() + ",'" + SqlText(_k.HSettleCyName) + "'," + _k.HSettleExchangeRate.ToString() + "," + _k.HSettleQuantity.ToString() + ", " + _k.HSettleAmount.ToString() + "," + _k.HSettleAmountFor.ToString() + "," + _k.HDiscount.ToString() + "," + _k.HDiscountFor.ToString() + ") ");
+                    this.oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" + this.omodel.HInterID.ToString() + ",'" + SqlText(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," + oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", " + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlText(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," + oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + "," + oSub.HSettleCyID.ToString() + ",'" + SqlText(oSub.HSettleCyName) + "'," + oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + "," + oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") ");
                 }
                 sReturn = "新增单据成功！";
                 this.oK3Cn.Commit();
-                flag = true;
+                return true;
             }
             catch (Exception exception)
             {
@@ -194,7 +189,6 @@ namespace DAL
                 // false.
                 throw exception;
             }
-            return flag;
         }
 
         /// <summary>
@@ -205,72 +199,72 @@ namespace DAL
         {
             try
             {
-                DataSet set = this.oK3Cn.RunProcReturn("Select * from t_RP_NewReceiveBill Where FBillID=" + lngBillKey.ToString(), "t_RP_NewReceiveBill");
-                if (set.Tables[0].Rows.Count == 0)
+                DataSet ods = this.oK3Cn.RunProcReturn("Select * from t_RP_NewReceiveBill Where FBillID=" + lngBillKey.ToString(), "t_RP_NewReceiveBill");
+                if (ods.Tables[0].Rows.Count == 0)
                 {
                     sReturn = "单据未找到！";
                     return false;
                 }
-                this.omodel.HInterID = ClsPub.isLong(set.Tables[0].Rows[0]["FBillID"]);
-                this.omodel.HBillNo = set.Tables[0].Rows[0]["FNumber"].ToString().Trim();
+                this.omodel.HInterID = ClsPub.isLong(ods.Tables[0].Rows[0]["FBillID"]);
+                this.omodel.HBillNo = ods.Tables[0].Rows[0]["FNumber"].ToString().Trim();
                 // FDate goes through Convert.ToDateTime, unlike the other fields. A null or empty
                 // date therefore throws instead of being defaulted.
-                this.omodel.HDate = Convert.ToDateTime(set.Tables[0].Rows[0]["FDate"].ToString().Trim());
-                this.omodel.HFincDate = ClsPub.isDate(set.Tables[0].Rows[0]["FFincDate"]);
-                this.omodel.HItemClassID = ClsPub.isLong(set.Tables[0].Rows[0]["FItemClassID"]);
-                this.omodel.HRPBank_Pay = ClsPub.isStrNull(set.Tables[0].Rows[0]["FRPBank_Pay"]);
-                this.omodel.HBankAcct_Pay = ClsPub.isStrNull(set.Tables[0].Rows[0]["FBankAcct_Pay"]);
-                this.omodel.HAccountid = ClsPub.isLong(set.Tables[0].Rows[0]["Faccountid"]);
-                this.omodel.HRPBank = ClsPub.isStrNull(set.Tables[0].Rows[0]["FRPBank"]);
-                this.omodel.HBankAcct = ClsPub.isStrNull(set.Tables[0].Rows[0]["FBankAcct"]);
-                this.omodel.HCurrencyID = ClsPub.isLong(set.Tables[0].Rows[0]["FCurrencyID"]);
-                this.omodel.HExchangeRate = ClsPub.isDoule(set.Tables[0].Rows[0]["FExchangeRate"]);
-                this.omodel.HReceiveCyID = ClsPub.isLong(set.Tables[0].Rows[0]["FReceiveCyID"]);
-                this.omodel.HAmount = ClsPub.isDoule(set.Tables[0].Rows[0]["FAmount"]);
-                this.omodel.HAmountFor = ClsPub.isDoule(set.Tables[0].Rows[0]["FAmountFor"]);
-                this.omodel.HReceiveAmount = ClsPub.isDoule(set.Tables[0].Rows[0]["FReceiveAmount"]);
-                this.omodel.HReceiveAmountFor = ClsPub.isDoule(set.Tables[0].Rows[0]["FReceiveAmountFor"]);
-                this.omodel.HDiscountAmount = ClsPub.isDoule(set.Tables[0].Rows[0]["FDiscountAmount"]);
-                this.omodel.HDiscountAmountFor = ClsPub.isDoule(set.Tables[0].Rows[0]["FDiscountAmountFor"]);
-                this.omodel.HContractID = ClsPub.isLong(set.Tables[0].Rows[0]["FContractID"]);
-                this.omodel.HContractNo = ClsPub.isStrNull(set.Tables[0].Rows[0]["FContractNo"]);
-                this.omodel.HCustomer = ClsPub.isLong(set.Tables[0].Rows[0]["FCustomer"]);
-                this.omodel.HDepartment = ClsPub.isLong(set.Tables[0].Rows[0]["FDepartment"]);
-                this.omodel.HEmployee = ClsPub.isLong(set.Tables[0].Rows[0]["FEmployee"]);
-                this.omodel.HExplanation = ClsPub.isStrNull(set.Tables[0].Rows[0]["FExplanation"]);
+                this.omodel.HDate = Convert.ToDateTime(ods.Tables[0].Rows[0]["FDate"].ToString().Trim());
+                this.omodel.HFincDate = ClsPub.isDate(ods.Tables[0].Rows[0]["FFincDate"]);
+                this.omodel.HItemClassID = ClsPub.isLong(ods.Tables[0].Rows[0]["FItemClassID"]);
+                this.omodel.HRPBank_Pay = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FRPBank_Pay"]);
+                this.omodel.HBankAcct_Pay = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FBankAcct_Pay"]);
+                this.omodel.HAccountid = ClsPub.isLong(ods.Tables[0].Rows[0]["Faccountid"]);
+                this.omodel.HRPBank = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FRPBank"]);
+                this.omodel.HBankAcct = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FBankAcct"]);
+                this.omodel.HCurrencyID = ClsPub.isLong(ods.Tables[0].Rows[0]["FCurrencyID"]);
+                this.omodel.HExchangeRate = ClsPub.isDoule(ods.Tables[0].Rows[0]["FExchangeRate"]);
+                this.omodel.HReceiveCyID = ClsPub.isLong(ods.Tables[0].Rows[0]["FReceiveCyID"]);
+                this.omodel.HAmount = ClsPub.isDoule(ods.Tables[0].Rows[0]["FAmount"]);
+                this.omodel.HAmountFor = ClsPub.isDoule(ods.Tables[0].Rows[0]["FAmountFor"]);
+                this.omodel.HReceiveAmount = ClsPub.isDoule(ods.Tables[0].Rows[0]["FReceiveAmount"]);
+                this.omodel.HReceiveAmountFor = ClsPub.isDoule(ods.Tables[0].Rows[0]["FReceiveAmountFor"]);
+                this.omodel.HDiscountAmount = ClsPub.isDoule(ods.Tables[0].Rows[0]["FDiscountAmount"]);
+                this.omodel.HDiscountAmountFor = ClsPub.isDoule(ods.Tables[0].Rows[0]["FDiscountAmountFor"]);
+                this.omodel.HContractID = ClsPub.isLong(ods.Tables[0].Rows[0]["FContractID"]);
+                this.omodel.HContractNo = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FContractNo"]);
+                this.omodel.HCustomer = ClsPub.isLong(ods.Tables[0].Rows[0]["FCustomer"]);
+                this.omodel.HDepartment = ClsPub.isLong(ods.Tables[0].Rows[0]["FDepartment"]);
+                this.omodel.HEmployee = ClsPub.isLong(ods.Tables[0].Rows[0]["FEmployee"]);
+                this.omodel.HExplanation = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FExplanation"]);
                 // Lines are read only after the header is found, so a key with lines but no header
                 // loads nothing.
-                DataSet set2 = this.oK3Cn.RunProcReturn("Select * from t_rp_ARBillOfSH Where FBillID=" + lngBillKey.ToString(), "t_rp_ARBillOfSH");
+                DataSet odsSub = this.oK3Cn.RunProcReturn("Select * from t_rp_ARBillOfSH Where FBillID=" + lngBillKey.ToString(), "t_rp_ARBillOfSH");
                 // Cleared before refilling, so loading twice, or loading after editing, does not
                 // append to the old lines.
                 this.DetailColl.Clear();
-                for (int i = 0; i < set2.Tables[0].Rows.Count; i++)
+                for (int i = 0; i < odsSub.Tables[0].Rows.Count; i++)
                 {
                     ClsYS_ReceiveBillSub_K3 item = new ClsYS_ReceiveBillSub_K3();
                     // Each line value is turned into text first and then passed to the ClsPub
                     // converters, so a DB null arrives as an empty string.
-                    item.HInterID = ClsPub.isLong(set2.Tables[0].Rows[i]["FBillID"].ToString());
-                    item.HEntryID = ClsPub.isLong(set2.Tables[0].Rows[i]["FEntryID"].ToString());
-                    item.HContractNo = ClsPub.isStrNull(set2.Tables[0].Rows[i]["FContractNo"].ToString());
-                    item.HMaterID = ClsPub.isLong(set2.Tables[0].Rows[i]["FItemID"].ToString());
-                    item.HPropertyID = ClsPub.isLong(set2.Tables[0].Rows[i]["FAuxPropID"].ToString());
-                    item.HUnitID = ClsPub.isLong(set2.Tables[0].Rows[i]["FUnitID"].ToString());
-                    item.HQuantity = ClsPub.isDoule(set2.Tables[0].Rows[i]["FQuantity"].ToString());
-                    item.HTaxPrice = ClsPub.isDoule(set2.Tables[0].Rows[i]["FTaxPrice"].ToString());
-                    item.HAccountID = ClsPub.isLong(set2.Tables[0].Rows[i]["FAccountID"].ToString());
-                    item.HReceiveCyID = ClsPub.isLong(set2.Tables[0].Rows[i]["FReceiveCyID"].ToString());
-                    item.HReceiveCyName = ClsPub.isStrNull(set2.Tables[0].Rows[i]["FReceiveCyName"].ToString());
-                    item.HReceiveExchangeRate = ClsPub.isDoule(set2.Tables[0].Rows[i]["FReceiveExchangeRate"].ToString());
-                    item.HReceiveAmount = ClsPub.isDoule(set2.Tables[0].Rows[i]["FReceiveAmount"].ToString());
-                    item.HReceiveAmountFor = ClsPub.isDoule(set2.Tables[0].Rows[i]["FReceiveAmountFor"].ToString());
-                    item.HSettleCyID = ClsPub.isLong(set2.Tables[0].Rows[i]["FSettleCyID"].ToString());
-                    item.HSettleCyName = ClsPub.isStrNull(set2.Tables[0].Rows[i]["FSettleCyName"].ToString());
-                    item.HSettleExchangeRate = ClsPub.isDoule(set2.Tables[0].Rows[i]["FSettleExchangeRate"].ToString());
-                    item.HSettleQuantity = ClsPub.isDoule(set2.Tables[0].Rows[i]["FSettleQuantity"].ToString());
-                    item.HSettleAmount = ClsPub.isDoule(set2.Tables[0].Rows[i]["FSettleAmount"].ToString());
-                    item.HSettleAmountFor = ClsPub.isDoule(set2.Tables[0].Rows[i]["FSettleAmountFor"].ToString());
-                    item.HDiscount = ClsPub.isDoule(set2.Tables[0].Rows[i]["FDiscount"].ToString());
-                    item.HDiscountFor = ClsPub.isDoule(set2.Tables[0].Rows[i]["FDiscountFor"].ToString());
+                    item.HInterID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FBillID"].ToString());
+                    item.HEntryID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FEntryID"].ToString());
+                    item.HContractNo = ClsPub.isStrNull(odsSub.Tables[0].Rows[i]["FContractNo"].ToString());
+                    item.HMaterID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FItemID"].ToString());
+                    item.HPropertyID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FAuxPropID"].ToString());
+                    item.HUnitID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FUnitID"].ToString());
+                    item.HQuantity = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FQuantity"].ToString());
+                    item.HTaxPrice = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FTaxPrice"].ToString());
+                    item.HAccountID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FAccountID"].ToString());
+                    item.HReceiveCyID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FReceiveCyID"].ToString());
+                    item.HReceiveCyName = ClsPub.isStrNull(odsSub.Tables[0].Rows[i]["FReceiveCyName"].ToString());
+                    item.HReceiveExchangeRate = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FReceiveExchangeRate"].ToString());
+                    item.HReceiveAmount = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FReceiveAmount"].ToString());
+                    item.HReceiveAmountFor = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FReceiveAmountFor"].ToString());
+                    item.HSettleCyID = ClsPub.isLong(odsSub.Tables[0].Rows[i]["FSettleCyID"].ToString());
+                    item.HSettleCyName = ClsPub.isStrNull(odsSub.Tables[0].Rows[i]["FSettleCyName"].ToString());
+                    item.HSettleExchangeRate = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FSettleExchangeRate"].ToString());
+                    item.HSettleQuantity = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FSettleQuantity"].ToString());
+                    item.HSettleAmount = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FSettleAmount"].ToString());
+                    item.HSettleAmountFor = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FSettleAmountFor"].ToString());
+                    item.HDiscount = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FDiscount"].ToString());
+                    item.HDiscountFor = ClsPub.isDoule(odsSub.Tables[0].Rows[i]["FDiscountFor"].ToString());
                     this.DetailColl.Add(item);
                 }
                 sReturn = "显示单据成功！";
