@@ -152,17 +152,17 @@ namespace DAL
 
                 // These indexes follow the select order: 0 is the id, 1 is the code, 2 is the
                 // name. Reordering the query columns breaks the reads below.
-                const Int32 AdvTextBox1 = 0;
-                const Int32 AdvTextBox2 = 1;
-                const Int32 AdvTextBox3 = 2;
+                const Int32 ColItemID = 0;
+                const Int32 ColNumber = 1;
+                const Int32 ColName = 2;
                 if (oView.OKTag == ClsPub.Enum_OKTag.OkShow)
                 {
                     // The pick goes into the base oModel, not omodel, so callers read the
                     // selection from oModel.
                     oModel = new ClsGy_Base_Model();
-                    oModel.HItemID = ClsPub.isLong(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[AdvTextBox1].Value);
-                    oModel.HNumber = ClsPub.isStrNull(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[AdvTextBox2].Value);
-                    oModel.HName = ClsPub.isStrNull(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[AdvTextBox3].Value);
+                    oModel.HItemID = ClsPub.isLong(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[ColItemID].Value);
+                    oModel.HNumber = ClsPub.isStrNull(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[ColNumber].Value);
+                    oModel.HName = ClsPub.isStrNull(oView.grdShow.Rows[oView.grdShow.CurrentRow.Index].Cells[ColName].Value);
                 }
                 else
                 {

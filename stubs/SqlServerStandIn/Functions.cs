@@ -14,7 +14,7 @@ namespace SqlServerStandIn
             SqliteFunction.RegisterFunction(typeof(Concat));
         }
 
-        private static bool Null(object oValue)
+        private static bool IsNull(object oValue)
         {
             return oValue == null || oValue is DBNull;
         }
@@ -33,7 +33,7 @@ namespace SqlServerStandIn
         {
             public override object Invoke(object[] args)
             {
-                return Null(args[0]) ? (object)DBNull.Value : (long)Convert.ToString(args[0]).TrimEnd(' ').Length;
+                return IsNull(args[0]) ? (object)DBNull.Value : (long)Convert.ToString(args[0]).TrimEnd(' ').Length;
             }
         }
 
@@ -43,7 +43,7 @@ namespace SqlServerStandIn
             public override object Invoke(object[] args)
             {
                 // As SQL Server's CONCAT: null arguments count as ''.
-                return string.Concat(Array.ConvertAll(args, o => Null(o) ? "" : Convert.ToString(o)));
+                return string.Concat(Array.ConvertAll(args, o => IsNull(o) ? "" : Convert.ToString(o)));
             }
         }
     }
