@@ -160,27 +160,27 @@ namespace DAL
                 DetailColl.Clear();
                 for (int r = 0; r < odsS.Tables[0].Rows.Count; r++)
                 {
-                    Model.ClsCg_POOutStockBillSub_K3 _ClsCg_POOutStockBillSub_K3 = new Model.ClsCg_POOutStockBillSub_K3();
+                    Model.ClsCg_POOutStockBillSub_K3 oSub = new Model.ClsCg_POOutStockBillSub_K3();
                     // Each value goes through ToString before ClsPub.isLong/isDoule, so a NULL
                     // arrives as an empty string.
-                    _ClsCg_POOutStockBillSub_K3.HInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FInterID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FEntryID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FItemID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HPropertyID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FAuxPropID"].ToString()); ;
-                    _ClsCg_POOutStockBillSub_K3.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FUnitID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["FKFDate"]);
-                    _ClsCg_POOutStockBillSub_K3.HSecUnitRate = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FSecCoefficient"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FQty"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HPrice = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Fauxprice"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Famount"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HWHID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FStockID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HSPID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FDCSPID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HRemark = odsS.Tables[0].Rows[r]["Fnote"].ToString().Trim(); ;
-                    _ClsCg_POOutStockBillSub_K3.HSourceInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceInterID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HSourceEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceEntryID"].ToString());
-                    _ClsCg_POOutStockBillSub_K3.HSourceBillType = odsS.Tables[0].Rows[r]["FSourceTranType"].ToString().Trim();
-                    _ClsCg_POOutStockBillSub_K3.HSourceBillNo = odsS.Tables[0].Rows[r]["FSourceBillNo"].ToString().Trim();
-                    DetailColl.Add(_ClsCg_POOutStockBillSub_K3);
+                    oSub.HInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FInterID"].ToString());
+                    oSub.HEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FEntryID"].ToString());
+                    oSub.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FItemID"].ToString());
+                    oSub.HPropertyID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FAuxPropID"].ToString()); ;
+                    oSub.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FUnitID"].ToString());
+                    oSub.HDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["FKFDate"]);
+                    oSub.HSecUnitRate = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FSecCoefficient"].ToString());
+                    oSub.HQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FQty"].ToString());
+                    oSub.HPrice = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Fauxprice"].ToString());
+                    oSub.HMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Famount"].ToString());
+                    oSub.HWHID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FStockID"].ToString());
+                    oSub.HSPID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FDCSPID"].ToString());
+                    oSub.HRemark = odsS.Tables[0].Rows[r]["Fnote"].ToString().Trim(); ;
+                    oSub.HSourceInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceInterID"].ToString());
+                    oSub.HSourceEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceEntryID"].ToString());
+                    oSub.HSourceBillType = odsS.Tables[0].Rows[r]["FSourceTranType"].ToString().Trim();
+                    oSub.HSourceBillNo = odsS.Tables[0].Rows[r]["FSourceBillNo"].ToString().Trim();
+                    DetailColl.Add(oSub);
                 }
 
                 sReturn = "显示单据成功！";

@@ -54,9 +54,9 @@ namespace DAL
                 {
                     sSQL = "Select FInterID from ICPurchase where FTranType='" + BillType + "' and FBillNo ='" + (sBillNo ?? "").Replace("'", "''") + "' and FInterID<>" + lngBillKey;
                 }
-                DataSet o = oK3Cn.RunProcReturn(sSQL, "ICPurchase");
+                DataSet ods = oK3Cn.RunProcReturn(sSQL, "ICPurchase");
                 // Any count of one or more counts as a duplicate.
-                if (o.Tables[0].Rows.Count >= 1)
+                if (ods.Tables[0].Rows.Count >= 1)
                 {
                     sReturn = "单号重复";
                     return true;
@@ -128,10 +128,10 @@ namespace DAL
             try
             {
                 // The key is a long, so it can be concatenated without quoting.
-                DataSet o = oK3Cn.RunProcReturn("Select * from ICPurchase Where FInterID=" + lngBillKey.ToString(), "ICPurchase");
+                DataSet ods = oK3Cn.RunProcReturn("Select * from ICPurchase Where FInterID=" + lngBillKey.ToString(), "ICPurchase");
                 // No header row means the bill is missing; the line collection is left untouched
                 // in that case.
-                if (o.Tables[0].Rows.Count == 0)
+                if (ods.Tables[0].Rows.Count == 0)
                 {
                     sReturn = "单据未找到！";
                     return false;
@@ -140,29 +140,29 @@ namespace DAL
                 {
                     //base
 
-                    omodel.HInterID = ClsPub.isLong(o.Tables[0].Rows[0]["FInterID"]);
-                    omodel.HBillNo = o.Tables[0].Rows[0]["FBillNo"].ToString().Trim();
+                    omodel.HInterID = ClsPub.isLong(ods.Tables[0].Rows[0]["FInterID"]);
+                    omodel.HBillNo = ods.Tables[0].Rows[0]["FBillNo"].ToString().Trim();
                     // Fdate is converted as text with Convert.ToDateTime, which throws on a null
                     // or unparsable value instead of defaulting as ClsPub.isDate does below.
-                    omodel.HDate = Convert.ToDateTime(o.Tables[0].Rows[0]["Fdate"].ToString().Trim());
-                    omodel.HMaker = o.Tables[0].Rows[0]["FBillerID"].ToString().Trim();
+                    omodel.HDate = Convert.ToDateTime(ods.Tables[0].Rows[0]["Fdate"].ToString().Trim());
+                    omodel.HMaker = ods.Tables[0].Rows[0]["FBillerID"].ToString().Trim();
                     // The make date is taken from the same Fdate column as the bill date.
-                    omodel.HMakeDate = o.Tables[0].Rows[0]["Fdate"].ToString().Trim();
-                    omodel.HCheckDate = o.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
-                    omodel.HChecker = o.Tables[0].Rows[0]["FCheckerID"].ToString().Trim();
-                    omodel.HRemark = ClsPub.isStrNull(o.Tables[0].Rows[0]["Fnote"]);
+                    omodel.HMakeDate = ods.Tables[0].Rows[0]["Fdate"].ToString().Trim();
+                    omodel.HCheckDate = ods.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
+                    omodel.HChecker = ods.Tables[0].Rows[0]["FCheckerID"].ToString().Trim();
+                    omodel.HRemark = ClsPub.isStrNull(ods.Tables[0].Rows[0]["Fnote"]);
 
-                    omodel.HSupplyID = ClsPub.isLong(o.Tables[0].Rows[0]["FSupplyID"]);
-                    omodel.HSettleDate = ClsPub.isDate(o.Tables[0].Rows[0]["FSettleDate"]);
-                    omodel.HInvStyle = ClsPub.isLong(o.Tables[0].Rows[0]["FInvStyle"]);
-                    omodel.HCussentAcctID = ClsPub.isLong(o.Tables[0].Rows[0]["FCussentAcctID"]);
-                    omodel.HCurrencyID = ClsPub.isLong(o.Tables[0].Rows[0]["FCurrencyID"]);
-                    omodel.HExchangeRate = ClsPub.isDoule(o.Tables[0].Rows[0]["FExchangeRate"]);
-                    omodel.HDeptID = ClsPub.isLong(o.Tables[0].Rows[0]["FDeptID"]);
-                    omodel.HManagerID = ClsPub.isLong(o.Tables[0].Rows[0]["FManagerID"]);
-                    omodel.HEmpID = ClsPub.isLong(o.Tables[0].Rows[0]["FEmpID"]);
-                    omodel.HBillerName = ClsPub.isStrNull(o.Tables[0].Rows[0]["FBillerName"]);
-                    omodel.HRedBlueFlag = ClsPub.isLong(o.Tables[0].Rows[0]["FROB"]);
+                    omodel.HSupplyID = ClsPub.isLong(ods.Tables[0].Rows[0]["FSupplyID"]);
+                    omodel.HSettleDate = ClsPub.isDate(ods.Tables[0].Rows[0]["FSettleDate"]);
+                    omodel.HInvStyle = ClsPub.isLong(ods.Tables[0].Rows[0]["FInvStyle"]);
+                    omodel.HCussentAcctID = ClsPub.isLong(ods.Tables[0].Rows[0]["FCussentAcctID"]);
+                    omodel.HCurrencyID = ClsPub.isLong(ods.Tables[0].Rows[0]["FCurrencyID"]);
+                    omodel.HExchangeRate = ClsPub.isDoule(ods.Tables[0].Rows[0]["FExchangeRate"]);
+                    omodel.HDeptID = ClsPub.isLong(ods.Tables[0].Rows[0]["FDeptID"]);
+                    omodel.HManagerID = ClsPub.isLong(ods.Tables[0].Rows[0]["FManagerID"]);
+                    omodel.HEmpID = ClsPub.isLong(ods.Tables[0].Rows[0]["FEmpID"]);
+                    omodel.HBillerName = ClsPub.isStrNull(ods.Tables[0].Rows[0]["FBillerName"]);
+                    omodel.HRedBlueFlag = ClsPub.isLong(ods.Tables[0].Rows[0]["FROB"]);
 
                     //子表
                     DataSet dssub = oK3Cn.RunProcReturn("Select * from ICPurchaseEntry Where FInterID=" + lngBillKey.ToString(), "ICPurchaseEntry");

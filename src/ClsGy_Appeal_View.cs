@@ -37,21 +37,21 @@ namespace DAL
         #region 查询
         public override bool GetInfoByID(long sItemID)
         {
-            DataSet osdm;
+            DataSet oDs;
             try
             {
                 // The id is a long, so concatenating it cannot break the quoted literal; the row
                 // is looked up by HItemID and an empty result returns false without touching
                 // omodel.
-                osdm = oCn.RunProcReturn("Select * from " + MvarItemKey + " Where HItemID='" + sItemID + "'", MvarItemKey, ref ClsPub.sExeReturnInfo);
-                if (osdm.Tables[0].Rows.Count == 0)
+                oDs = oCn.RunProcReturn("Select * from " + MvarItemKey + " Where HItemID='" + sItemID + "'", MvarItemKey, ref ClsPub.sExeReturnInfo);
+                if (oDs.Tables[0].Rows.Count == 0)
                 {
 
                     return false;
                 }
                 else
                 {
-                    return GetInfo(osdm);
+                    return GetInfo(oDs);
                 }
             }
             catch (Exception err)
@@ -63,20 +63,20 @@ namespace DAL
 
         public override bool GetInfoByNumber(string sNumber)
         {
-            DataSet osdm;
+            DataSet oDs;
             try
             {
                 // A null code is treated as an empty string, and single quotes are doubled so a
                 // code containing an apostrophe still forms a valid literal.
-                osdm = oCn.RunProcReturn("Select * from " + MvarItemKey + " Where HNumber='" + (sNumber ?? "").Replace("'", "''") + "'", MvarItemKey, ref ClsPub.sExeReturnInfo);
-                if (osdm.Tables[0].Rows.Count == 0)
+                oDs = oCn.RunProcReturn("Select * from " + MvarItemKey + " Where HNumber='" + (sNumber ?? "").Replace("'", "''") + "'", MvarItemKey, ref ClsPub.sExeReturnInfo);
+                if (oDs.Tables[0].Rows.Count == 0)
                 {
 
                     return false;
                 }
                 else
                 {
-                    return GetInfo(osdm);
+                    return GetInfo(oDs);
                 }
             }
             catch (Exception err)

@@ -269,27 +269,27 @@ namespace DAL
                     DetailColl.Clear();
                     for (int i = 0; i < oDataSet5.Tables[0].Rows.Count; i++)
                     {
-                        Model.ClsKf_VirtualStockOutBillSub_K3 Kf_VirtualStockOutBillSub_K3 = new Model.ClsKf_VirtualStockOutBillSub_K3();
-                        Kf_VirtualStockOutBillSub_K3.HInterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FInterID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HEntryID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FEntryID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HMaterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FItemID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HPropertyID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FAuxPropID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HUnitID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FUnitID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HBatchNo = oDataSet5.Tables[0].Rows[i]["FBatchNo"].ToString().Trim();
-                        Kf_VirtualStockOutBillSub_K3.HSecUnitRate = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["FSecCoefficient"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HQty = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["Fauxqty"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HSecQty = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["FSecQty"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HKFDate = Pub_Class.ClsPub.isDate(oDataSet5.Tables[0].Rows[i]["FKFDate"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HKFPeriod = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FKFPeriod"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HPeriodDate = Pub_Class.ClsPub.isDate(oDataSet5.Tables[0].Rows[i]["FPeriodDate"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HWHID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FDCStockID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HSPID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FDCSPID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HRemark = oDataSet5.Tables[0].Rows[i]["FNote"].ToString().Trim();
-                        Kf_VirtualStockOutBillSub_K3.HSourceInterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FSourceInterId"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HSourceEntryID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FSourceEntryID"].ToString());
-                        Kf_VirtualStockOutBillSub_K3.HSourceBillType = oDataSet5.Tables[0].Rows[i]["FSourceTranType"].ToString().Trim();
-                        Kf_VirtualStockOutBillSub_K3.HSourceBillNo = oDataSet5.Tables[0].Rows[i]["FSourceBillNo"].ToString().Trim();
-                        DetailColl.Add(Kf_VirtualStockOutBillSub_K3);
+                        Model.ClsKf_VirtualStockOutBillSub_K3 oSub = new Model.ClsKf_VirtualStockOutBillSub_K3();
+                        oSub.HInterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FInterID"].ToString());
+                        oSub.HEntryID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FEntryID"].ToString());
+                        oSub.HMaterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FItemID"].ToString());
+                        oSub.HPropertyID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FAuxPropID"].ToString());
+                        oSub.HUnitID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FUnitID"].ToString());
+                        oSub.HBatchNo = oDataSet5.Tables[0].Rows[i]["FBatchNo"].ToString().Trim();
+                        oSub.HSecUnitRate = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["FSecCoefficient"].ToString());
+                        oSub.HQty = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["Fauxqty"].ToString());
+                        oSub.HSecQty = Pub_Class.ClsPub.isDoule(oDataSet5.Tables[0].Rows[i]["FSecQty"].ToString());
+                        oSub.HKFDate = Pub_Class.ClsPub.isDate(oDataSet5.Tables[0].Rows[i]["FKFDate"].ToString());
+                        oSub.HKFPeriod = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FKFPeriod"].ToString());
+                        oSub.HPeriodDate = Pub_Class.ClsPub.isDate(oDataSet5.Tables[0].Rows[i]["FPeriodDate"].ToString());
+                        oSub.HWHID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FDCStockID"].ToString());
+                        oSub.HSPID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FDCSPID"].ToString());
+                        oSub.HRemark = oDataSet5.Tables[0].Rows[i]["FNote"].ToString().Trim();
+                        oSub.HSourceInterID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FSourceInterId"].ToString());
+                        oSub.HSourceEntryID = Pub_Class.ClsPub.isLong(oDataSet5.Tables[0].Rows[i]["FSourceEntryID"].ToString());
+                        oSub.HSourceBillType = oDataSet5.Tables[0].Rows[i]["FSourceTranType"].ToString().Trim();
+                        oSub.HSourceBillNo = oDataSet5.Tables[0].Rows[i]["FSourceBillNo"].ToString().Trim();
+                        DetailColl.Add(oSub);
                     }
                     sReturn = "显示单据成功！";
                     return true;
@@ -530,26 +530,26 @@ namespace DAL
 
                 for (int i = 0; i < oDataSet.Tables[0].Rows.Count; i++)
                 {
-                    Model.ClsKf_VirtualStockOutBillScheme_K3 Kf_VirtualStockOutBillScheme_K3 = new Model.ClsKf_VirtualStockOutBillScheme_K3();
-                    Kf_VirtualStockOutBillScheme_K3.HInterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HInterID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HEntryID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HEntryID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HItemID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HItemID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HBillType = oDataSet.Tables[0].Rows[i]["HBillType"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HMaterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HMaterID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HProcID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HProcID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HWhID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HWhID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HGroupID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HGroupID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HQty = Pub_Class.ClsPub.isDoule(oDataSet.Tables[0].Rows[i]["HQty"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HBarCode = oDataSet.Tables[0].Rows[i]["HBarCode"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HAddr = oDataSet.Tables[0].Rows[i]["HAddr"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HMaker = oDataSet.Tables[0].Rows[i]["HMaker"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HMakeDate = Pub_Class.ClsPub.isDate(oDataSet.Tables[0].Rows[i]["HMakeDate"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HSourceInterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceInterID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HSourceEntryID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceEntryID"].ToString());
-                    Kf_VirtualStockOutBillScheme_K3.HSourceBillType = oDataSet.Tables[0].Rows[i]["HSourceBillType"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HSourceBillNo = oDataSet.Tables[0].Rows[i]["HSourceBillNo"].ToString();
-                    Kf_VirtualStockOutBillScheme_K3.HSourceItemID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceItemID"].ToString());
-                    DetailSubColl.Add(Kf_VirtualStockOutBillScheme_K3);
+                    Model.ClsKf_VirtualStockOutBillScheme_K3 oScheme = new Model.ClsKf_VirtualStockOutBillScheme_K3();
+                    oScheme.HInterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HInterID"].ToString());
+                    oScheme.HEntryID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HEntryID"].ToString());
+                    oScheme.HItemID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HItemID"].ToString());
+                    oScheme.HBillType = oDataSet.Tables[0].Rows[i]["HBillType"].ToString();
+                    oScheme.HMaterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HMaterID"].ToString());
+                    oScheme.HProcID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HProcID"].ToString());
+                    oScheme.HWhID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HWhID"].ToString());
+                    oScheme.HGroupID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HGroupID"].ToString());
+                    oScheme.HQty = Pub_Class.ClsPub.isDoule(oDataSet.Tables[0].Rows[i]["HQty"].ToString());
+                    oScheme.HBarCode = oDataSet.Tables[0].Rows[i]["HBarCode"].ToString();
+                    oScheme.HAddr = oDataSet.Tables[0].Rows[i]["HAddr"].ToString();
+                    oScheme.HMaker = oDataSet.Tables[0].Rows[i]["HMaker"].ToString();
+                    oScheme.HMakeDate = Pub_Class.ClsPub.isDate(oDataSet.Tables[0].Rows[i]["HMakeDate"].ToString());
+                    oScheme.HSourceInterID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceInterID"].ToString());
+                    oScheme.HSourceEntryID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceEntryID"].ToString());
+                    oScheme.HSourceBillType = oDataSet.Tables[0].Rows[i]["HSourceBillType"].ToString();
+                    oScheme.HSourceBillNo = oDataSet.Tables[0].Rows[i]["HSourceBillNo"].ToString();
+                    oScheme.HSourceItemID = Pub_Class.ClsPub.isLong(oDataSet.Tables[0].Rows[i]["HSourceItemID"].ToString());
+                    DetailSubColl.Add(oScheme);
                 }
                 sReturn = "显示单据成功！";
                 return true;

@@ -94,7 +94,7 @@ namespace DAL
                 // The model takes the key being modified, so later calls use the same HInterID as
                 // the updated row.
                 omodel.HInterID = lngBillKey;
-                foreach (Model.ClsSc_MESStopWorkBillSub ChildjOB in DetailColl)
+                foreach (Model.ClsSc_MESStopWorkBillSub oSub in DetailColl)
                 {
                 }
 
@@ -129,7 +129,7 @@ namespace DAL
                 oCn.RunProc("Insert Into Sc_MESStopWorkBillMain (HBillType,HBillSubType,HInterID,HBillNo,HBillStatus,HDate,HMaker,HMakeDate,HYear,HPeriod,HRemark,HICMOInterID,HICMOBillNo,HProcPlanInterID,HProcPlanEntryID,HProcPlanBillNo,HProcExchInterID,HProcExchEntryID,HProcExchBillNo,HMaterID,HProcID,HICMOQty,HPlanQty,HStopBeginWorkTime,HStopEndWorkTime,HSourceID,HGroupID,HDeptID,HEmpID,HStopReason,HReportType,HBarCode,HAddr,HBarCodeMaker,HBarCodeMakeDate)  values('" + BillType + "','" + HBillSubType + "'," + omodel.HInterID.ToString() + ",'" + SqlStr(omodel.HBillNo) + "'," + omodel.HBillStatus.ToString() + ",getdate(),'" + SqlStr(ClsPub.CurUserName) + "',getdate()," + omodel.HYear.ToString() + "," + omodel.HPeriod.ToString() + ",'" + SqlStr(omodel.HRemark) + "'," + omodel.HICMOInterID.ToString() + ",'" + SqlStr(omodel.HICMOBillNo) + "'," + omodel.HProcPlanInterID.ToString() + "," + omodel.HProcPlanEntryID.ToString() + ",'" + SqlStr(omodel.HProcPlanBillNo) + "'," + omodel.HProcExchInterID.ToString() + "," + omodel.HProcExchEntryID.ToString() + ",'" + SqlStr(omodel.HProcExchBillNo) + "'," + omodel.HMaterID.ToString() + "," + omodel.HProcID.ToString() + "," + omodel.HICMOQty.ToString() + "," + omodel.HPlanQty.ToString() + ",getdate(),'" + omodel.HStopEndWorkTime + "'," + omodel.HSourceID.ToString() + "," + omodel.HGroupID.ToString() + "," + omodel.HDeptID.ToString() + "," + omodel.HEmpID.ToString() + ",'" + SqlStr(omodel.HStopReason) + "','" + SqlStr(omodel.HReportType) + "','" + SqlStr(omodel.HBarCode) + "','" + SqlStr(omodel.HAddr) + "','" + SqlStr(omodel.HBarCodeMaker) + "',getdate()) ");
 
 
-                foreach (Model.ClsSc_MESStopWorkBillSub ChildjOB in DetailColl)
+                foreach (Model.ClsSc_MESStopWorkBillSub oSub in DetailColl)
                 {
                 }
 
@@ -153,78 +153,78 @@ namespace DAL
             {
 
                 // Missing slip returns false with a message and leaves DetailColl as it was.
-                DataSet _sdm = oCn.RunProcReturn("Select * from Sc_MESStopWorkBillMain Where HInterID=" + lngBillKey.ToString(), "Sc_MESStopWorkBillMain");
-                if (_sdm.Tables[0].Rows.Count == 0)
+                DataSet dsMain = oCn.RunProcReturn("Select * from Sc_MESStopWorkBillMain Where HInterID=" + lngBillKey.ToString(), "Sc_MESStopWorkBillMain");
+                if (dsMain.Tables[0].Rows.Count == 0)
                 {
                     sReturn = "单据未找到！";
                     return false;
                 }
 
-                omodel.HInterID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HInterID"]);
+                omodel.HInterID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HInterID"]);
                 // Plain ToString on a DBNull gives an empty string, so these trimmed text fields
                 // never come back null.
-                omodel.HBillNo = _sdm.Tables[0].Rows[0]["HBillNo"].ToString().Trim();
-                omodel.HDate = ClsPub.isDate(_sdm.Tables[0].Rows[0]["HDate"]);
-                omodel.HYear = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HYear"]);
-                omodel.HPeriod = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HPeriod"]);                
-                omodel.HCheckItemNowID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HCheckItemNowID"]);
-                omodel.HCheckItemNextID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HCheckItemNextID"]);
-                omodel.HCheckFlowID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HCheckFlowID"]);
-                omodel.HRemark = _sdm.Tables[0].Rows[0]["HRemark"].ToString().Trim();
-                omodel.HBillStatus = ClsPub.isInt(_sdm.Tables[0].Rows[0]["HBillStatus"]);
-                omodel.HBillType = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HBillType"]);
-                omodel.HBillSubType = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HBillSubType"]);
-                omodel.HMaker = _sdm.Tables[0].Rows[0]["HMaker"].ToString().Trim();
+                omodel.HBillNo = dsMain.Tables[0].Rows[0]["HBillNo"].ToString().Trim();
+                omodel.HDate = ClsPub.isDate(dsMain.Tables[0].Rows[0]["HDate"]);
+                omodel.HYear = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HYear"]);
+                omodel.HPeriod = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HPeriod"]);                
+                omodel.HCheckItemNowID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HCheckItemNowID"]);
+                omodel.HCheckItemNextID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HCheckItemNextID"]);
+                omodel.HCheckFlowID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HCheckFlowID"]);
+                omodel.HRemark = dsMain.Tables[0].Rows[0]["HRemark"].ToString().Trim();
+                omodel.HBillStatus = ClsPub.isInt(dsMain.Tables[0].Rows[0]["HBillStatus"]);
+                omodel.HBillType = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HBillType"]);
+                omodel.HBillSubType = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HBillSubType"]);
+                omodel.HMaker = dsMain.Tables[0].Rows[0]["HMaker"].ToString().Trim();
                 // Audit dates are kept as trimmed strings rather than parsed, so their format
                 // follows the DataRow value's ToString.
-                omodel.HMakeDate = _sdm.Tables[0].Rows[0]["HMakeDate"].ToString().Trim();
-                omodel.HUpDateDate = _sdm.Tables[0].Rows[0]["HUpDateDate"].ToString().Trim();
-                omodel.HUpDater = _sdm.Tables[0].Rows[0]["HUpDater"].ToString().Trim();
-                omodel.HBackDate = _sdm.Tables[0].Rows[0]["HBackDate"].ToString().Trim();
-                omodel.HBacker = _sdm.Tables[0].Rows[0]["HBacker"].ToString().Trim();
-                omodel.HCheckDate = _sdm.Tables[0].Rows[0]["HCheckDate"].ToString().Trim();
-                omodel.HChecker = _sdm.Tables[0].Rows[0]["HChecker"].ToString().Trim();
-                omodel.HCloseDate = _sdm.Tables[0].Rows[0]["HCloseDate"].ToString().Trim();
-                omodel.HCloseMan = _sdm.Tables[0].Rows[0]["HCloseMan"].ToString().Trim();
-                omodel.HDeleteDate = _sdm.Tables[0].Rows[0]["HDeleteDate"].ToString().Trim();
-                omodel.HDeleteMan = _sdm.Tables[0].Rows[0]["HDeleteMan"].ToString().Trim();
+                omodel.HMakeDate = dsMain.Tables[0].Rows[0]["HMakeDate"].ToString().Trim();
+                omodel.HUpDateDate = dsMain.Tables[0].Rows[0]["HUpDateDate"].ToString().Trim();
+                omodel.HUpDater = dsMain.Tables[0].Rows[0]["HUpDater"].ToString().Trim();
+                omodel.HBackDate = dsMain.Tables[0].Rows[0]["HBackDate"].ToString().Trim();
+                omodel.HBacker = dsMain.Tables[0].Rows[0]["HBacker"].ToString().Trim();
+                omodel.HCheckDate = dsMain.Tables[0].Rows[0]["HCheckDate"].ToString().Trim();
+                omodel.HChecker = dsMain.Tables[0].Rows[0]["HChecker"].ToString().Trim();
+                omodel.HCloseDate = dsMain.Tables[0].Rows[0]["HCloseDate"].ToString().Trim();
+                omodel.HCloseMan = dsMain.Tables[0].Rows[0]["HCloseMan"].ToString().Trim();
+                omodel.HDeleteDate = dsMain.Tables[0].Rows[0]["HDeleteDate"].ToString().Trim();
+                omodel.HDeleteMan = dsMain.Tables[0].Rows[0]["HDeleteMan"].ToString().Trim();
                 //主表
-                   omodel.HICMOInterID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HICMOInterID"]);
-                omodel.HICMOBillNo = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HICMOBillNo"]);
-                omodel.HProcPlanInterID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HProcPlanInterID"]);
-                omodel.HProcPlanEntryID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HProcPlanEntryID"]);
-                omodel.HProcPlanBillNo = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HProcPlanBillNo"]);
-                omodel.HProcExchInterID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HProcExchInterID"]);
-                omodel.HProcExchEntryID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HProcExchEntryID"]);
-                omodel.HProcExchBillNo = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HProcExchBillNo"]);
-                omodel.HMaterID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HMaterID"]);
-                omodel.HProcID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HProcID"]);
-                omodel.HICMOQty = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HICMOQty"]);
-                omodel.HPlanQty = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HPlanQty"]);
-                omodel.HStopBeginWorkTime = ClsPub.isDate(_sdm.Tables[0].Rows[0]["HStopBeginWorkTime"]);
-                omodel.HStopEndWorkTime = ClsPub.isDate(_sdm.Tables[0].Rows[0]["HStopEndWorkTime"]);
-                omodel.HSourceID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HSourceID"]);
-                omodel.HGroupID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HGroupID"]);
-                omodel.HDeptID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HDeptID"]);
-                omodel.HEmpID = ClsPub.isLong(_sdm.Tables[0].Rows[0]["HEmpID"]);
-                omodel.HStopReason = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HStopReason"]);
-                omodel.HReportType = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HReportType"]);
-                omodel.HBarCode = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HBarCode"]);
-                omodel.HAddr = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HAddr"]);
-                omodel.HBarCodeMaker = ClsPub.isStrNull(_sdm.Tables[0].Rows[0]["HBarCodeMaker"]);
-                omodel.HBarCodeMakeDate = ClsPub.isDate(_sdm.Tables[0].Rows[0]["HBarCodeMakeDate"]);
+                   omodel.HICMOInterID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HICMOInterID"]);
+                omodel.HICMOBillNo = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HICMOBillNo"]);
+                omodel.HProcPlanInterID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HProcPlanInterID"]);
+                omodel.HProcPlanEntryID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HProcPlanEntryID"]);
+                omodel.HProcPlanBillNo = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HProcPlanBillNo"]);
+                omodel.HProcExchInterID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HProcExchInterID"]);
+                omodel.HProcExchEntryID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HProcExchEntryID"]);
+                omodel.HProcExchBillNo = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HProcExchBillNo"]);
+                omodel.HMaterID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HMaterID"]);
+                omodel.HProcID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HProcID"]);
+                omodel.HICMOQty = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HICMOQty"]);
+                omodel.HPlanQty = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HPlanQty"]);
+                omodel.HStopBeginWorkTime = ClsPub.isDate(dsMain.Tables[0].Rows[0]["HStopBeginWorkTime"]);
+                omodel.HStopEndWorkTime = ClsPub.isDate(dsMain.Tables[0].Rows[0]["HStopEndWorkTime"]);
+                omodel.HSourceID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HSourceID"]);
+                omodel.HGroupID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HGroupID"]);
+                omodel.HDeptID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HDeptID"]);
+                omodel.HEmpID = ClsPub.isLong(dsMain.Tables[0].Rows[0]["HEmpID"]);
+                omodel.HStopReason = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HStopReason"]);
+                omodel.HReportType = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HReportType"]);
+                omodel.HBarCode = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HBarCode"]);
+                omodel.HAddr = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HAddr"]);
+                omodel.HBarCodeMaker = ClsPub.isStrNull(dsMain.Tables[0].Rows[0]["HBarCodeMaker"]);
+                omodel.HBarCodeMakeDate = ClsPub.isDate(dsMain.Tables[0].Rows[0]["HBarCodeMakeDate"]);
                
 
-                DataSet _sdmSub = oCn.RunProcReturn("Select * from Sc_MESStopWorkBillSub Where HInterID=" + lngBillKey.ToString(), "Sc_MESStopWorkBillSub");
+                DataSet dsSub = oCn.RunProcReturn("Select * from Sc_MESStopWorkBillSub Where HInterID=" + lngBillKey.ToString(), "Sc_MESStopWorkBillSub");
                 // Cleared before filling so a second ShowBill does not append to the previous
                 // slip's lines; one empty entry is added per sub row, so the count matches the
                 // database.
                 DetailColl.Clear();
-                for (int i = 0; i < _sdmSub.Tables[0].Rows.Count; i++)
+                for (int i = 0; i < dsSub.Tables[0].Rows.Count; i++)
                 {
-                    ClsSc_MESStopWorkBillSub ojob = new ClsSc_MESStopWorkBillSub();
+                    ClsSc_MESStopWorkBillSub oSub = new ClsSc_MESStopWorkBillSub();
 
-                    DetailColl.Add(ojob);
+                    DetailColl.Add(oSub);
                 }
 
                 sReturn = "显示单据成功！";

@@ -117,28 +117,28 @@ namespace DAL
                 DetailColl.Clear();
                 for (int r = 0; r < odsS.Tables[0].Rows.Count; r++)
                 {
-                    Model.ClsXs_FillBeerDiscountBillSub _ClsXs_FillBeerDiscountBillSub = new Model.ClsXs_FillBeerDiscountBillSub();
-                    _ClsXs_FillBeerDiscountBillSub.HInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HInterID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HBillNo_bak = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HBillNo_bak"]);
-                    _ClsXs_FillBeerDiscountBillSub.HEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HEntryID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HSourceInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HSourceInterID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HSourceEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HSourceEntryID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HSourceBillType = odsS.Tables[0].Rows[r]["HSourceBillType"].ToString().Trim();
-                    _ClsXs_FillBeerDiscountBillSub.HSourceBillNo = odsS.Tables[0].Rows[r]["HSourceBillNo"].ToString().Trim();
-                    _ClsXs_FillBeerDiscountBillSub.HRelationQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HRelationQty"]);
-                    _ClsXs_FillBeerDiscountBillSub.HRelationMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HRelationMoney"]);
-                    _ClsXs_FillBeerDiscountBillSub.HCloseMan = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HCloseMan"]);
-                    _ClsXs_FillBeerDiscountBillSub.HCloseType = ClsPub.isBool(odsS.Tables[0].Rows[r]["HCloseType"]);
-                    _ClsXs_FillBeerDiscountBillSub.HEntryCloseDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["HEntryCloseDate"]);
-                    _ClsXs_FillBeerDiscountBillSub.HRemark = odsS.Tables[0].Rows[r]["HRemark"].ToString().Trim();
+                    Model.ClsXs_FillBeerDiscountBillSub oSub = new Model.ClsXs_FillBeerDiscountBillSub();
+                    oSub.HInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HInterID"]);
+                    oSub.HBillNo_bak = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HBillNo_bak"]);
+                    oSub.HEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HEntryID"]);
+                    oSub.HSourceInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HSourceInterID"]);
+                    oSub.HSourceEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HSourceEntryID"]);
+                    oSub.HSourceBillType = odsS.Tables[0].Rows[r]["HSourceBillType"].ToString().Trim();
+                    oSub.HSourceBillNo = odsS.Tables[0].Rows[r]["HSourceBillNo"].ToString().Trim();
+                    oSub.HRelationQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HRelationQty"]);
+                    oSub.HRelationMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HRelationMoney"]);
+                    oSub.HCloseMan = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HCloseMan"]);
+                    oSub.HCloseType = ClsPub.isBool(odsS.Tables[0].Rows[r]["HCloseType"]);
+                    oSub.HEntryCloseDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["HEntryCloseDate"]);
+                    oSub.HRemark = odsS.Tables[0].Rows[r]["HRemark"].ToString().Trim();
 
-                    _ClsXs_FillBeerDiscountBillSub.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HMaterID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HUnitID"]);
-                    _ClsXs_FillBeerDiscountBillSub.HQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HQty"]);
-                    _ClsXs_FillBeerDiscountBillSub.HPrice = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HPrice"]);
-                    _ClsXs_FillBeerDiscountBillSub.HMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HMoney"]);
-                    _ClsXs_FillBeerDiscountBillSub.HReason = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HReason"]);
-                    DetailColl.Add(_ClsXs_FillBeerDiscountBillSub);
+                    oSub.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HMaterID"]);
+                    oSub.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["HUnitID"]);
+                    oSub.HQty = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HQty"]);
+                    oSub.HPrice = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HPrice"]);
+                    oSub.HMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["HMoney"]);
+                    oSub.HReason = ClsPub.isStrNull(odsS.Tables[0].Rows[r]["HReason"]);
+                    DetailColl.Add(oSub);
                 }
 
                 sReturn = "显示单据成功！";

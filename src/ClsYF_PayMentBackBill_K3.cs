@@ -159,13 +159,13 @@ namespace DAL
                     + omodel.HEmployee.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
                 // Lines are written in DetailColl order. An empty list leaves the bill with a
                 // header and no lines.
-                foreach (ClsYF_PayMentBackBillSub_K3 disill in DetailColl)
+                foreach (ClsYF_PayMentBackBillSub_K3 oSub in DetailColl)
                 {
                     oK3Cn.RunProc(@"Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" +
-                        omodel.HInterID.ToString() + ",'" + SqlText(disill.HContractNo) + "', " + disill.HMaterID.ToString() + "," + disill.HPropertyID.ToString() + "," + disill.HUnitID.ToString() + "," + disill.HQuantity.ToString() + "," + disill.HTaxPrice.ToString() + ", "
-                        + disill.HAccountID.ToString() + "," + disill.HReceiveCyID.ToString() + ",'" + SqlText(disill.HReceiveCyName) + "'," + disill.HReceiveExchangeRate.ToString() + "," + disill.HReceiveAmount.ToString() + ", " + disill.HReceiveAmountFor.ToString() + ","
-                        + disill.HSettleCyID.ToString() + ",'" + SqlText(disill.HSettleCyName) + "'," + disill.HSettleExchangeRate.ToString() + "," + disill.HSettleQuantity.ToString() + ", " + disill.HSettleAmount.ToString() + "," + disill.HSettleAmountFor.ToString() + ","
-                        + disill.HDiscount.ToString() + "," + disill.HDiscountFor.ToString() + ") "); 
+                        omodel.HInterID.ToString() + ",'" + SqlText(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," + oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", "
+                        + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlText(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," + oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + ","
+                        + oSub.HSettleCyID.ToString() + ",'" + SqlText(oSub.HSettleCyName) + "'," + oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + ","
+                        + oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") "); 
                 }
                 sReturn = "修改单据成功！";
                 oK3Cn.Commit();
@@ -207,13 +207,13 @@ namespace DAL
                     + omodel.HEmployee.ToString() + ",'" + SqlText(omodel.HExplanation) + "') ");
                 // Each line goes in with the header key. An empty DetailColl saves a bill with no
                 // lines.
-                foreach (ClsYF_PayMentBackBillSub_K3 disill in DetailColl)
+                foreach (ClsYF_PayMentBackBillSub_K3 oSub in DetailColl)
                 {
                     oK3Cn.RunProc(@"Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor) values(" +
-                        omodel.HInterID.ToString() + ",'" + SqlText(disill.HContractNo) + "', " + disill.HMaterID.ToString() + "," + disill.HPropertyID.ToString() + "," + disill.HUnitID.ToString() + "," + disill.HQuantity.ToString() + "," + disill.HTaxPrice.ToString() + ", "
-                        + disill.HAccountID.ToString() + "," + disill.HReceiveCyID.ToString() + ",'" + SqlText(disill.HReceiveCyName) + "'," + disill.HReceiveExchangeRate.ToString() + "," + disill.HReceiveAmount.ToString() + ", " + disill.HReceiveAmountFor.ToString() + ","
-                        + disill.HSettleCyID.ToString() + ",'" + SqlText(disill.HSettleCyName) + "'," + disill.HSettleExchangeRate.ToString() + "," + disill.HSettleQuantity.ToString() + ", " + disill.HSettleAmount.ToString() + "," + disill.HSettleAmountFor.ToString() + ","
-                        + disill.HDiscount.ToString() + "," + disill.HDiscountFor.ToString() + ") "); 
+                        omodel.HInterID.ToString() + ",'" + SqlText(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," + oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", "
+                        + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlText(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," + oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + ","
+                        + oSub.HSettleCyID.ToString() + ",'" + SqlText(oSub.HSettleCyName) + "'," + oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + ","
+                        + oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") "); 
                 }
                 sReturn = "新增单据成功！";
                 oK3Cn.Commit();
@@ -281,32 +281,32 @@ namespace DAL
                 DetailColl.Clear();
                 for (int i = 0; i < ods1.Tables[0].Rows.Count; i++)
                 {
-                    ClsYF_PayMentBackBillSub_K3 odisill = new ClsYF_PayMentBackBillSub_K3();
+                    ClsYF_PayMentBackBillSub_K3 oSub = new ClsYF_PayMentBackBillSub_K3();
                     // Each cell is turned into a string before conversion, so DBNull reaches the
                     // helpers as an empty string.
-                    odisill.HInterID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FBillID"].ToString());
-                    odisill.HEntryID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FEntryID"].ToString());
-                    odisill.HContractNo = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FContractNo"].ToString());
-                    odisill.HMaterID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FItemID"].ToString());
-                    odisill.HPropertyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FAuxPropID"].ToString());
-                    odisill.HUnitID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FUnitID"].ToString());
-                    odisill.HQuantity = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FQuantity"].ToString());
-                    odisill.HTaxPrice = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FTaxPrice"].ToString());
-                    odisill.HAccountID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FAccountID"].ToString());
-                    odisill.HReceiveCyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FReceiveCyID"].ToString());
-                    odisill.HReceiveCyName = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FReceiveCyName"].ToString());
-                    odisill.HReceiveExchangeRate = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveExchangeRate"].ToString());
-                    odisill.HReceiveAmount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveAmount"].ToString());
-                    odisill.HReceiveAmountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveAmountFor"].ToString());
-                    odisill.HSettleCyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FSettleCyID"].ToString());
-                    odisill.HSettleCyName = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FSettleCyName"].ToString());
-                    odisill.HSettleExchangeRate = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleExchangeRate"].ToString());
-                    odisill.HSettleQuantity = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleQuantity"].ToString());
-                    odisill.HSettleAmount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleAmount"].ToString());
-                    odisill.HSettleAmountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleAmountFor"].ToString());
-                    odisill.HDiscount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FDiscount"].ToString());
-                    odisill.HDiscountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FDiscountFor"].ToString());
-                    DetailColl.Add(odisill);
+                    oSub.HInterID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FBillID"].ToString());
+                    oSub.HEntryID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FEntryID"].ToString());
+                    oSub.HContractNo = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FContractNo"].ToString());
+                    oSub.HMaterID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FItemID"].ToString());
+                    oSub.HPropertyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FAuxPropID"].ToString());
+                    oSub.HUnitID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FUnitID"].ToString());
+                    oSub.HQuantity = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FQuantity"].ToString());
+                    oSub.HTaxPrice = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FTaxPrice"].ToString());
+                    oSub.HAccountID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FAccountID"].ToString());
+                    oSub.HReceiveCyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FReceiveCyID"].ToString());
+                    oSub.HReceiveCyName = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FReceiveCyName"].ToString());
+                    oSub.HReceiveExchangeRate = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveExchangeRate"].ToString());
+                    oSub.HReceiveAmount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveAmount"].ToString());
+                    oSub.HReceiveAmountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FReceiveAmountFor"].ToString());
+                    oSub.HSettleCyID = ClsPub.isLong(ods1.Tables[0].Rows[i]["FSettleCyID"].ToString());
+                    oSub.HSettleCyName = ClsPub.isStrNull(ods1.Tables[0].Rows[i]["FSettleCyName"].ToString());
+                    oSub.HSettleExchangeRate = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleExchangeRate"].ToString());
+                    oSub.HSettleQuantity = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleQuantity"].ToString());
+                    oSub.HSettleAmount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleAmount"].ToString());
+                    oSub.HSettleAmountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FSettleAmountFor"].ToString());
+                    oSub.HDiscount = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FDiscount"].ToString());
+                    oSub.HDiscountFor = ClsPub.isDoule(ods1.Tables[0].Rows[i]["FDiscountFor"].ToString());
+                    DetailColl.Add(oSub);
                 }
                 sReturn = "显示单据成功！";
                 return true;

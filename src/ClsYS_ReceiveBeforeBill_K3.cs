@@ -154,16 +154,16 @@ namespace DAL
                                     ", " + omodel.HEmployee.ToString() + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
 
-                foreach (ClsYS_ReceiveBeforeBillSub_K3 sSub in DetailColl)
+                foreach (ClsYS_ReceiveBeforeBillSub_K3 oSub in DetailColl)
                 {
                     // Detail rows use omodel.HInterID as FBillID while the header uses lngBillKey.
                     // The two must be equal for the lines to belong to the rewritten header.
                     oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor)"
-                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(sSub.HContractNo) + "', " + sSub.HMaterID.ToString() + "," + sSub.HPropertyID.ToString() + "," + sSub.HUnitID.ToString() + "," +
-                                    sSub.HQuantity.ToString() + "," + sSub.HTaxPrice.ToString() + ", " + sSub.HAccountID.ToString() + "," + sSub.HReceiveCyID.ToString() + ",'" + SqlStr(sSub.HReceiveCyName) + "'," + sSub.HReceiveExchangeRate.ToString() + "," +
-                                    sSub.HReceiveAmount.ToString() + ", " + sSub.HReceiveAmountFor.ToString() + "," + sSub.HSettleCyID.ToString() + ",'" + SqlStr(sSub.HSettleCyName) + "'," +
-                                    sSub.HSettleExchangeRate.ToString() + "," + sSub.HSettleQuantity.ToString() + ", " + sSub.HSettleAmount.ToString() + "," + sSub.HSettleAmountFor.ToString() + "," +
-                                    sSub.HDiscount.ToString() + "," + sSub.HDiscountFor.ToString() + ") ");
+                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," +
+                                    oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", " + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlStr(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," +
+                                    oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + "," + oSub.HSettleCyID.ToString() + ",'" + SqlStr(oSub.HSettleCyName) + "'," +
+                                    oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + "," +
+                                    oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") ");
                 }
                 sReturn = "修改单据成功！";
                 oK3Cn.Commit();
@@ -203,16 +203,16 @@ namespace DAL
                                     ", " + omodel.HEmployee.ToString() + ",'" + SqlStr(omodel.HExplanation) + "') ");
 
 
-                foreach (ClsYS_ReceiveBeforeBillSub_K3 sSub in DetailColl)
+                foreach (ClsYS_ReceiveBeforeBillSub_K3 oSub in DetailColl)
                 {
                     // Detail rows take their FBillID from the HInterID that was just fetched,
                     // which ties them to the header inserted above.
                     oK3Cn.RunProc("Insert into t_rp_ARBillOfSH  (FBillID,FContractNo,FItemID,FAuxPropID,funitid,FQuantity,FTaxPrice,FAccountID,FReceiveCyID,FReceiveCyName,FReceiveExchangeRate,FReceiveAmount,FReceiveAmountFor,FSettleCyID,FSettleCyName,FSettleExchangeRate,FSettleQuantity,FSettleAmount,FSettleAmountFor,FDiscount,FDiscountFor)"
-                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(sSub.HContractNo) + "', " + sSub.HMaterID.ToString() + "," + sSub.HPropertyID.ToString() + "," + sSub.HUnitID.ToString() + "," +
-                                    sSub.HQuantity.ToString() + "," + sSub.HTaxPrice.ToString() + ", " + sSub.HAccountID.ToString() + "," + sSub.HReceiveCyID.ToString() + ",'" + SqlStr(sSub.HReceiveCyName) + "'," + sSub.HReceiveExchangeRate.ToString() + "," +
-                                    sSub.HReceiveAmount.ToString() + ", " + sSub.HReceiveAmountFor.ToString() + "," + sSub.HSettleCyID.ToString() + ",'" + SqlStr(sSub.HSettleCyName) + "'," +
-                                    sSub.HSettleExchangeRate.ToString() + "," + sSub.HSettleQuantity.ToString() + ", " + sSub.HSettleAmount.ToString() + "," + sSub.HSettleAmountFor.ToString() + "," +
-                                    sSub.HDiscount.ToString() + "," + sSub.HDiscountFor.ToString() + ") ");
+                                    + " values(" + omodel.HInterID.ToString() + ",'" + SqlStr(oSub.HContractNo) + "', " + oSub.HMaterID.ToString() + "," + oSub.HPropertyID.ToString() + "," + oSub.HUnitID.ToString() + "," +
+                                    oSub.HQuantity.ToString() + "," + oSub.HTaxPrice.ToString() + ", " + oSub.HAccountID.ToString() + "," + oSub.HReceiveCyID.ToString() + ",'" + SqlStr(oSub.HReceiveCyName) + "'," + oSub.HReceiveExchangeRate.ToString() + "," +
+                                    oSub.HReceiveAmount.ToString() + ", " + oSub.HReceiveAmountFor.ToString() + "," + oSub.HSettleCyID.ToString() + ",'" + SqlStr(oSub.HSettleCyName) + "'," +
+                                    oSub.HSettleExchangeRate.ToString() + "," + oSub.HSettleQuantity.ToString() + ", " + oSub.HSettleAmount.ToString() + "," + oSub.HSettleAmountFor.ToString() + "," +
+                                    oSub.HDiscount.ToString() + "," + oSub.HDiscountFor.ToString() + ") ");
                 }
                 sReturn = "新增单据成功！";
                 oK3Cn.Commit();
