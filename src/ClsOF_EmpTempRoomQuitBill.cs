@@ -41,8 +41,7 @@ namespace DAL
         {
             try
             {
-                // Read through oCn, the local connection, unlike the accounting-system invoice
-                // class.
+                // Read through oCn, the Local connection.
                 DataSet DS1 = oCn.RunProcReturn("Select * from OF_EmpTempRoomQuitBillMain" + " Where HInterID=" + lngBillKey.ToString(), "OF_EmpTempRoomQuitBillMain");
                 if (DS1.Tables[0].Rows.Count == 0)
                 {

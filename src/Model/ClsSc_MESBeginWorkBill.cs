@@ -3,7 +3,7 @@ using System;
 namespace Model
 {
     /// <summary>
-    /// Header of an MES work start slip (ClsSc_MESBeginWorkBillMain).
+    /// Header of an MES work start slip (Sc_MESBeginWorkBillMain).
     /// </summary>
     public class ClsSc_MESBeginWorkBillMain : ClsXt_BaseBillMain
     {

@@ -3,7 +3,7 @@ using System;
 namespace Model
 {
     /// <summary>
-    /// Header of an MES work end slip (ClsSc_MESEndWorkBillMain).
+    /// Header of an MES work end slip (Sc_MESEndWorkBillMain).
     /// </summary>
     public class ClsSc_MESEndWorkBillMain : ClsXt_BaseBillMain
     {

@@ -3,7 +3,7 @@ using System;
 namespace Model
 {
     /// <summary>
-    /// Header of an MES work stop slip (ClsSc_MESStopWorkBillMain).
+    /// Header of an MES work stop slip (Sc_MESStopWorkBillMain).
     /// </summary>
     public class ClsSc_MESStopWorkBillMain : ClsXt_BaseBillMain
     {

@@ -3,7 +3,7 @@ using System;
 namespace Model
 {
     /// <summary>
-    /// Header of a station-in record (ClsSc_StationInBillMain).
+    /// Header of a station-in record (Sc_StationInBillMain).
     /// </summary>
     public class ClsSc_StationInBillMain : ClsXt_BaseBillMain
     {

@@ -3,7 +3,7 @@ using System;
 namespace Model
 {
     /// <summary>
-    /// Header of a station-out record (ClsSc_StationOutBillMain).
+    /// Header of a station-out record (Sc_StationOutBillMain).
     /// </summary>
     public class ClsSc_StationOutBillMain : ClsXt_BaseBillMain
     {
