@@ -138,7 +138,7 @@ namespace DAL
                 omodel.HDate = Convert.ToDateTime(odsM.Tables[0].Rows[0]["Fdate"].ToString().Trim());
                 omodel.HMaker =odsM.Tables[0].Rows[0]["FBillerID"].ToString().Trim();
                 // The make date comes from the same Fdate column as HDate, kept as text.
-                omodel.HMakeDate = odsM.Tables[0].Rows[0]["Fdate"].ToString().Trim(); ;
+                omodel.HMakeDate = odsM.Tables[0].Rows[0]["Fdate"].ToString().Trim();
                 omodel.HCheckDate=odsM.Tables[0].Rows[0]["FCheckDate"].ToString().Trim();
                 omodel.HChecker = odsM.Tables[0].Rows[0]["FCheckerID"].ToString().Trim();
 
@@ -166,7 +166,7 @@ namespace DAL
                     oSub.HInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FInterID"].ToString());
                     oSub.HEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FEntryID"].ToString());
                     oSub.HMaterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FItemID"].ToString());
-                    oSub.HPropertyID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FAuxPropID"].ToString()); ;
+                    oSub.HPropertyID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FAuxPropID"].ToString());
                     oSub.HUnitID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FUnitID"].ToString());
                     oSub.HDate = ClsPub.isDate(odsS.Tables[0].Rows[r]["FKFDate"]);
                     oSub.HSecUnitRate = ClsPub.isDoule(odsS.Tables[0].Rows[r]["FSecCoefficient"].ToString());
@@ -175,7 +175,7 @@ namespace DAL
                     oSub.HMoney = ClsPub.isDoule(odsS.Tables[0].Rows[r]["Famount"].ToString());
                     oSub.HWHID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FStockID"].ToString());
                     oSub.HSPID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FDCSPID"].ToString());
-                    oSub.HRemark = odsS.Tables[0].Rows[r]["Fnote"].ToString().Trim(); ;
+                    oSub.HRemark = odsS.Tables[0].Rows[r]["Fnote"].ToString().Trim();
                     oSub.HSourceInterID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceInterID"].ToString());
                     oSub.HSourceEntryID = ClsPub.isLong(odsS.Tables[0].Rows[r]["FSourceEntryID"].ToString());
                     oSub.HSourceBillType = odsS.Tables[0].Rows[r]["FSourceTranType"].ToString().Trim();

@@ -74,7 +74,7 @@ namespace DAL
             catch (Exception Err)
             {
                 oK3Cn.RollBack();
-                throw Err; ;
+                throw Err;
             }
         }
 
